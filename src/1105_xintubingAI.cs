@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Jalrinor.Ai.BehaviorTree.Nodes;
 using Jalrinor.Ai.BehaviorTree.Evaluaters;
-using Jalrinor.Ai.BehaviorTree.Tickers;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Cs;
 

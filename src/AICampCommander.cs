@@ -1,4 +1,3 @@
-using Jalrinor;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
 using Jalrinor.Res;

@@ -8,11 +8,10 @@ using Jalrinor.Cs;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Excel;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.Middle.Handlers;
 using Jalrinor.Res;
-using Jalrinor.Cs.ObjectPools;
 using Jalrinor.Tasks;
 using UniRx;
+using Jalrinor.Effect;
 
 public class AISoldierController : AbsSoldierController, IAIInfo {
     [SerializeField]

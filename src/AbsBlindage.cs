@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UniRx;
+using Jalrinor.Cs;
 
 /// <summary>
 /// 掩体元素

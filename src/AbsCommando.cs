@@ -1,9 +1,6 @@
 using Jalrinor.Excel;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Cs;
-using Jalrinor.States;
-using Jalrinor.Shooter.SkillEffects;
-using Jalrinor.Times;
 
 /// <summary>
 /// Template command: Execute always calls OnStart, OnProccess and OnFinish in that order.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Dravovo.BasicTypes;
 using Jalrinor.Effect;
 using Jalrinor.Cs;
 

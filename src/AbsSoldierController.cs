@@ -5,6 +5,7 @@ using Jalrinor.Cs;
 using Jalrinor.Excel;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Tasks;
+using Jalrinor.Effect;
 
 /// <summary>
 /// Base for soldiers that hide behind cover; every animation choice is read from currentAnimInfo,

@@ -1,12 +1,10 @@
 using System;
-using Dravovo.BasicTypes;
 using Jalrinor.Cs;
 using UnityEngine;
 using System.Collections;
 using Jalrinor.Net;
 using Jalrinor.Excel;
 using Jalrinor.Res;
-using Effect_General;
 using Jalrinor.Effect;
 
 public abstract class AbsWeapon : AbsItem, IWeapon

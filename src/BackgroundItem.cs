@@ -1,6 +1,7 @@
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Messages;
+using Jalrinor.Effect;
 
 public class BackgroundItem : AbsItem {
 

@@ -1,8 +1,8 @@
 using UnityEngine;
-using Yx.Cs;
+using Jalrinor.Cs;
 using Jalrinor.Excel;
-using Yx.Tasks;
-using Yx.UI;
+using Jalrinor.Tasks;
+using Jalrinor.UI;
 
 /// <summary>
 /// Lists one row per daily reward entry; the row index is also the day index passed to
@@ -37,7 +37,7 @@ public class DailyRewardAdapter : AbsListAdapter<DailyRewardInfo>
             // only swap which sprites and labels are visible.
             switch (ShooterDailyBonus.Instance.GetDailyState(index))
             {
-                case Yx.Achievements.AbsDailyBonusEvent.DailyState.REWARDED:
+                case Jalrinor.Achievements.AbsDailyBonusEvent.DailyState.REWARDED:
                     sDraw.enabled = false;
                     sOk.enabled = true;
                     sGot.enabled = false;
@@ -52,7 +52,7 @@ public class DailyRewardAdapter : AbsListAdapter<DailyRewardInfo>
                     click.obj = index;
                     click.onClick += OnReward;
                     break;
-                case Yx.Achievements.AbsDailyBonusEvent.DailyState.UNREWARDED:
+                case Jalrinor.Achievements.AbsDailyBonusEvent.DailyState.UNREWARDED:
                     sDraw.enabled = false;
                     sOk.enabled = false;
                     sGot.enabled = true;
@@ -60,7 +60,7 @@ public class DailyRewardAdapter : AbsListAdapter<DailyRewardInfo>
                     lblOk.enabled = false;
                     lblGot.enabled = false;
                     break;
-                case Yx.Achievements.AbsDailyBonusEvent.DailyState.UNUNLOCKED:
+                case Jalrinor.Achievements.AbsDailyBonusEvent.DailyState.UNUNLOCKED:
                     sDraw.enabled = true;
                     sOk.enabled = false;
                     sGot.enabled = true;

@@ -1,13 +1,7 @@
 using UnityEngine;
-using Yx.Achievements;
-using Yx.AssetsLoader;
-using Yx.Cs;
-using Yx.Cs.Threading;
-using Yx.Events;
+using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
-using Yx.Missions;
-using Yx.UI.Drawer;
-using Yx.Utils;
 
 public class DailyRewardCount : MonoBehaviour
 {

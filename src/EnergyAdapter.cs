@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
-using Yx.Achievements;
-using Yx.Cs;
-using Yx.Events;
+using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Jalrinor.Excel;
+using Jalrinor.Cs;
 
 public class EnergyBuyAdapter : MonoBehaviour
 {
@@ -81,7 +82,7 @@ public class EnergyBuyAdapter : MonoBehaviour
                 // redraw.
                 fullEnergy.count_limit *= 2;
                 ShooterData.Instance.Update(fullEnergy);
-                Yx.Events.EventManager.Instance.Post(fullEnergy);
+                Jalrinor.Events.EventManager.Instance.Post(fullEnergy);
                 UpdateInfo();
             });
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Jalrinor.Excel;
-using Yx.UI;
+using Jalrinor.UI;
 
 public class GoldsAdapter : AbsListAdapter<Golds>
 {

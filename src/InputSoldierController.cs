@@ -8,11 +8,9 @@ using Jalrinor.Cs;
 using Jalrinor.Effect;
 using Jalrinor.Excel;
 using Jalrinor.GUI;
-using Jalrinor.Resource;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Tasks;
-using Jalrinor.Utils;
 
 #region IInputController
 public interface IInputController : IController

@@ -1,10 +1,10 @@
-using Jalrinor.Ai.BehaviorTree.Evaluaters;
+using System;
 
 /// <summary>
 /// Shared blackboard that the tree reads and the controller writes: the current, running, previous
 /// and requested state, plus free-form tags and messages.
 /// </summary>
-public class ItemInput<TEnum> {
+public class ItemInput<TEnum> where TEnum : struct, IComparable, IFormattable, IConvertible {
     protected TEnum currentEnum;
     protected TEnum runningEnum;
     protected TEnum lastEnum;

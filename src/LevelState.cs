@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Jalrinor.UI;
 using Jalrinor.Excel;
-using com.velmenix.shooterworld.pb;
-using Jalrinor.Loading;
 
 public class LevelState : AbsShooterMainCoroutineUIState {
 	public LevelState() {}

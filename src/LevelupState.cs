@@ -2,7 +2,6 @@ using Jalrinor.Cs;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using Jalrinor.UI;
-using Jalrinor.Util;
 using System.Collections;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Yx.Cs.IO;
 
 public class LoadingTips : MonoBehaviour
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using Jalrinor.Excel;
-using Yx.Achievements;
-using Yx.Cs.Threading;
-using Yx.Events;
-using Yx.Missions;
-using Yx.Upgrades;
-using Yx.UI.Drawer;
+using Jalrinor.Events;
 
 public class LotteryCount : MonoBehaviour
 {

@@ -4,9 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Jalrinor.UI;
 using Jalrinor.Excel;
-using com.velmenix.shooterworld.pb;
-using Jalrinor.Loading;
-using Jalrinor.Framework;
 
 /// <summary>
 /// Root menu state. Usurp runs when it is shown; Suppress runs when it comes back into view.

@@ -3,12 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Yx.AssetsLoader;
-using Yx.Cs;
-using Yx.Events;
+using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
-using Yx.Missions;
-using Yx.UI.Drawer;
 using com.veltevia.gameserver.shooter;
 
 public class MainUIHandler : ShooterUIHandler

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Yx.AssetsLoader;
-using Yx.Cs;
+using Jalrinor.Cs;
 
 public class MainUIStateChanger : MonoBehaviour
 {

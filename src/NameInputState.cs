@@ -3,8 +3,6 @@ using Jalrinor.Tasks;
 using Jalrinor.UI;
 using System.Collections;
 using UnityEngine;
-using com.veltevia.gameserver.function;
-using com.veltevia.gameserver.data;
 
 /// <summary>
 /// Dialog asking for a player name. It pre-fills a random default and submits the chosen name via

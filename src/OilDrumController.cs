@@ -1,9 +1,9 @@
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.Times;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
+using Jalrinor.Effect;
 
 /// <summary>
 /// Explosive barrel that takes three damage messages to blow up and then hurts everything within

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.UI;
-using Jalrinor.Loading;
 
 public class PvpState : AbsShooterMainCoroutineUIState {
 	public PvpState() {}

@@ -3,8 +3,6 @@ using Jalrinor.Cs;
 using System.Collections;
 using System.Collections.Generic;
 using Jalrinor.UI;
-using com.velmenix.shooterworld.pb;
-using Jalrinor.Framework;
 using Jalrinor.Excel;
 
 public class QuitState : AbsShooterDialogCoroutineUIState {

@@ -51,6 +51,11 @@ public partial class ShooterSkinnedMeshHit : AbsShooterHit {
 
     public string hitTag = "";
 
+    public ShooterSkinnedMeshHit( SkinnedMeshCollider.HitInfo hit, string hitTag ) {
+        this.hit = hit;
+        this.hitTag = hitTag;
+    }
+
     public override GameObject gameObject {
         get {
             return hit.transform.gameObject;
@@ -85,6 +90,10 @@ public partial class ShooterSkinnedMeshHit : AbsShooterHit {
 
 public partial class ShooterStaticMeshHit : AbsShooterHit {
     public StaticMeshCollider.HitInfo hit;
+
+    public ShooterStaticMeshHit( StaticMeshCollider.HitInfo hit ) {
+        this.hit = hit;
+    }
 
     public override GameObject gameObject {
         get {
@@ -242,9 +251,9 @@ public class ShooterHitHelper {
                     SkinnedMeshCollider skinMesh = smc.skinnedMeshColliders[j];
                     List<SkinnedMeshCollider.HitInfo> infos = new List<SkinnedMeshCollider.HitInfo>();
                     if ( skinMesh.RayCast( ray, ref infos ) ) {
-                        // The region tag uses the first triangle hit, while the stored hit is the
-                        // last one added; both follow mesh order, not distance.
-                        string hitTag = skinMesh.GetComponent<TextureMap>().FindRegionByTextureCoordinate( infos[0].uv );
+                        // The region tag and the stored hit are the last triangle hit; both follow
+                        // mesh order, not distance.
+                        string hitTag = skinMesh.GetComponent<TextureMap>().FindRegionByTextureCoordinate( infos[infos.Count - 1].uv );
                         hit = new ShooterSkinnedMeshHit( infos[infos.Count - 1], hitTag );
                         isHit = true;
                         shooterHit = hit;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Jalrinor.Sounds;
 
-public class SoundManager : AbsSoundManager<SoundManager> {
+public class ShooterSoundManager : AbsSoundManager<ShooterSoundManager> {
 }
 
 /// <summary>

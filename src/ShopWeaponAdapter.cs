@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using Jalrinor.Cs;
-using Jalrinor.Listeners;
 using Jalrinor.Events;
 using Jalrinor.Excel;
 

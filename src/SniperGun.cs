@@ -1,5 +1,4 @@
 using System.Collections;
-using Dravovo.BasicTypes;
 using Jalrinor.Cs;
 using UnityEngine;
 using Jalrinor.Effect;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dravovo.BasicTypes;
 using Jalrinor.Excel;
 using Jalrinor.Cs;
 using Jalrinor.Effect;

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.Times;
 
 /// <summary>
 /// AI ally that walks to its default cover, turns toward a random enemy and fires its weapon.

@@ -2,9 +2,6 @@ using System;
 using Jalrinor.Excel;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Cs;
-using Jalrinor.States;
-using Jalrinor.Shooter.SkillEffects;
-using Jalrinor.Times;
 using Jalrinor.Datas.Sqlites.Orm.Attributes;
 
 /// <summary>
