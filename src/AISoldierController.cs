@@ -759,7 +759,7 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
                 blindage.OnLeave(this);
             }
             targetBlindage.OnPreArrive(this);
-            ((AbsBlindage)targetBlindage).onItemEvent -= OnBlindageEvent;
+            ((AbsBlindage)targetBlindage).onItemEvent += OnBlindageEvent;
             AbsBlindage ta = targetBlindage as AbsBlindage;
             blindage = ta;
             navMeshAgent.speed = 1f;

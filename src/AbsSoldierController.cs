@@ -252,7 +252,7 @@ public abstract class AbsSoldierController : AbsCombatantController
             "stand_left",
         },
         showChangeAnim = "stand_shoot2change_left",
-        hideChangeAnim = "stand_shoot2change_left",
+        hideChangeAnim = "stand_change_left",
         recoilAnim = "stand_fire_left",
         reloadAnim = "stand_reload_left",
         throwAnim = "crouch_throw_right",
@@ -645,7 +645,7 @@ public abstract class AbsSoldierController : AbsCombatantController
                         }
                         else
                         {
-                            anim = "hited_shoot_left";
+                            anim = "hited_shoot_right";
                         }
                     }
                     else if (this.combatantAnimation.currentAnim.Contains("left"))

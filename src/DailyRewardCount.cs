@@ -2,6 +2,7 @@ using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
+using Jalrinor.UI;
 
 public class DailyRewardCount : MonoBehaviour
 {
@@ -14,7 +15,7 @@ public class DailyRewardCount : MonoBehaviour
         // mission tutorials are done, and only on the main UI state.
         if (!Singleton<GameContext>.Instance.tutorials_all || Singleton<GameContext>.Instance.tutorials_upgrade && Singleton<GameContext>.Instance.tutorials_mission)
         {
-            if ("STATE_MAIN".Equals(SingletonScript<ShooterUIManager>.Instance.currentState)
+            if ("STATE_MAIN".Equals(SingletonScript<ShooterUIManager>.Instance.currentStateName)
                 && ShooterDailyBonus.Instance.IsAvailable())
             {
                 Check();

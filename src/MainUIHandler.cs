@@ -6,6 +6,7 @@ using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
+using Jalrinor.UI;
 using com.veltevia.gameserver.shooter;
 
 public class MainUIHandler : ShooterUIHandler

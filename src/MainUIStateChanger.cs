@@ -1,5 +1,6 @@
 using UnityEngine;
 using Jalrinor.Cs;
+using Jalrinor.UI;
 
 public class MainUIStateChanger : MonoBehaviour
 {

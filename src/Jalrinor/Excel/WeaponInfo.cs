@@ -83,7 +83,8 @@ namespace Jalrinor.Excel {
         }
 
         private int CalcPower( int levels ) {
-            return (int)( power_init * ( 1f + levels * power_up_percent ) );
+            // Rounded: float steps such as 180 × 1.3 land just under the whole number.
+            return (int)Math.Round( power_init * ( 1.0 + levels * (double)power_up_percent ) );
         }
 
         private static int MaxLevel( string list ) {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of cover.
+/// </summary>
+public enum BlindageType {
+    Normal,
+    Destructible
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+namespace Jalrinor.Cs {
+    /// <summary>
+    /// Rewarded-video manager: a ready state the ad SDK updates, and a watch count per key kept
+    /// in PlayerPrefs (GetMaxCount -1 means no limit). Reward() finishes the current video.
+    /// </summary>
+    public abstract class AbsVideoAds<T> where T : AbsVideoAds<T>, new() {
+        private static T instance;
+
+        public static T Instance {
+            get {
+                if ( instance == null ) {
+                    instance = new T();
+                }
+                return instance;
+            }
+        }
+
+        public bool ready { get; private set; }
+        public string currentId { get; set; }
+
+        public virtual void VideoReady() {
+            ready = true;
+        }
+
+        public virtual void VideoUnready() {
+            ready = false;
+        }
+
+        public abstract void ShowVideo( string id );
+
+        public virtual int GetCurrentCount( string key ) {
+            return PlayerPrefs.GetInt( "video_count_" + key, 0 );
+        }
+
+        public virtual void SetCurrentCount( string key, int count ) {
+            PlayerPrefs.SetInt( "video_count_" + key, count );
+        }
+
+        public abstract int GetMaxCount( string key );
+
+        public abstract void Reset();
+
+        public abstract void Reward( string key );
+
+        public void Reward() {
+            Reward( currentId );
+        }
+    }
+}

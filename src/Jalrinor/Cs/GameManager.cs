@@ -1,0 +1,105 @@
+using Jalrinor.Shooter.Messages;
+using Jalrinor.UI;
+using UnityEngine;
+
+namespace Jalrinor.Cs {
+    /// <summary>
+    /// The mission's referee: takes the mission from the scene param, runs its clock (the loss
+    /// when it runs out), delivers messages between items, resolves shots and posts game over.
+    /// </summary>
+    public class GameManager : SingletonScript<GameManager> {
+        public class GameTimer {
+            public float CurrentTime;
+        }
+
+        public PlayingSceneParam playingSceneParam;
+        public GameTimer gameTimer;
+        private InputSoldierController player;
+        private bool over;
+
+        public InputSoldierController inputController {
+            get {
+                if ( player == null ) {
+                    InputSoldierController[] found = Resources.FindObjectsOfTypeAll<InputSoldierController>();
+                    player = found.Length > 0 ? found[0] : null;
+                }
+                return player;
+            }
+        }
+
+        public float DeltaTimeGame {
+            get { return Time.deltaTime * SingletonScript<ShooterGameTricker>.Instance.timeScale; }
+        }
+
+        public void Awake() {
+            playingSceneParam = ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" );
+            if ( playingSceneParam != null && playingSceneParam.missionInfo != null ) {
+                gameTimer = new GameTimer { CurrentTime = playingSceneParam.missionInfo.time };
+            }
+        }
+
+        public void Update() {
+            if ( over || gameTimer == null || gameTimer.CurrentTime <= 0 ) {
+                return;
+            }
+            gameTimer.CurrentTime -= DeltaTimeGame;
+            if ( gameTimer.CurrentTime <= 0 ) {
+                gameTimer.CurrentTime = 0;
+                Post( GameEvent.GameEventType.GameOver, IsPvp() ? "STATE_PVP_LOSE" : "STATE_LOSE" );
+            }
+        }
+
+        public T Handle<T>( IMessageHandler source, AbsItem target, MessageType type, params object[] messages ) {
+            return target != null ? target.Handle<T>( source, type, messages ) : default( T );
+        }
+
+        public void Handle( IMessageHandler source, AbsItem target, MessageType type, params object[] messages ) {
+            if ( target != null ) {
+                target.Handle( source, type, messages );
+            }
+        }
+
+        // The hit item (or the item above the hit bone) is told Hitted; a combatant of another camp
+        // loses the attacker's ATK from CURRENT_HP; then it is told Damaged.
+        public void Attack( GameObject target, GameObject attacker, AbsShooterHit hit ) {
+            AbsItem item = null;
+            for ( Transform t = target.transform; t != null && item == null; t = t.parent ) {
+                item = t.GetComponent<AbsItem>();
+            }
+            AbsItem source = attacker.GetComponent<AbsItem>();
+            if ( item == null || source == null || item == source ) {
+                return;
+            }
+            item.Handle( source, MessageType.Hitted, source, hit );
+            AbsCombatantController combatant = item as AbsCombatantController;
+            if ( combatant != null ) {
+                if ( combatant.camp == source.camp || combatant.CurrentEnum == CombatantStateType.Die ) {
+                    return;
+                }
+                int damage = source.GetWithParams<int>( ValueDict.ATK, hit );
+                new IntOperator( ValueDict.CURRENT_HP, -damage, ValueType.Value, new object[] { source, hit } ).Operate( combatant );
+                if ( source == (AbsItem)inputController && inputController.playerTag != null ) {
+                    inputController.OnComboTrigger();
+                }
+            }
+            item.Handle( source, MessageType.Damaged, source, hit );
+        }
+
+        // Game over happens once: the enemy camps stop and the UI goes to stateName.
+        public static void Post( GameEvent.GameEventType type, string stateName ) {
+            GameManager manager = Instance;
+            if ( type != GameEvent.GameEventType.GameOver || manager.over ) {
+                return;
+            }
+            manager.over = true;
+            foreach ( AICampCommander commander in Resources.FindObjectsOfTypeAll<AICampCommander>() ) {
+                commander.Disable();
+            }
+            SingletonScript<ShooterUIManager>.Instance.Next( stateName );
+        }
+
+        internal bool IsPvp() {
+            return playingSceneParam != null && playingSceneParam.missionInfo != null && playingSceneParam.missionInfo.type == 5;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Jalrinor.Cs {
+    public class IdleAction : ICameraAction {
+    }
+}

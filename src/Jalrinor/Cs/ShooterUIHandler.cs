@@ -1,0 +1,51 @@
+using System.Reflection;
+using Jalrinor.Tasks;
+using Jalrinor.UI;
+using UnityEngine;
+
+namespace Jalrinor.Cs {
+    /// <summary>
+    /// The scene's UI controller: takes the taps UIActionHandler delivers, changes UI states and
+    /// submits tasks. By default Next opens the state named by the action value, Back goes back,
+    /// and Call runs the handler method of that name (public or private, static or not), giving
+    /// it the tapped object's name when it takes a string.
+    /// </summary>
+    public abstract class ShooterUIHandler : MonoBehaviour {
+        public virtual void Awake() {
+            UIActionHandler.Instance.onAction = OnHandleAction;
+        }
+
+        public virtual void BackState() {
+            SingletonScript<ShooterUIManager>.Instance.Last();
+        }
+
+        public virtual bool OnHandleAction( UIAction uiAction, string actionValue, UIEvent uiEvent ) {
+            switch ( uiAction ) {
+            case UIAction.Next:
+                ChangeState( actionValue );
+                return true;
+            case UIAction.Back:
+                BackState();
+                return true;
+            case UIAction.Call:
+                MethodInfo method = GetType().GetMethod( actionValue, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic );
+                object[] args = method.GetParameters().Length == 0 ? null : new object[] { uiEvent.gameObject.name };
+                try {
+                    method.Invoke( method.IsStatic ? null : this, args );
+                } catch ( TargetInvocationException e ) {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture( e.InnerException ).Throw();
+                }
+                return true;
+            }
+            return false;
+        }
+
+        public void ChangeState( string stateName, params object[] args ) {
+            SingletonScript<ShooterUIManager>.Instance.Next( stateName, args );
+        }
+
+        public void Submit( AbsTask task ) {
+            TaskManager.Instance.Submit( task );
+        }
+    }
+}
