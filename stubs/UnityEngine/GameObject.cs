@@ -72,7 +72,7 @@ namespace UnityEngine {
             return (T)AddComponent( typeof( T ) );
         }
 
-        internal Component AddComponent( Type type ) {
+        public Component AddComponent( Type type ) {
             if ( type == typeof( Transform ) ) {
                 throw new InvalidOperationException( "A GameObject has exactly one Transform." );
             }

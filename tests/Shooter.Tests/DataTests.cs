@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Jalrinor.Achievements;
 using Jalrinor.Cs;
 using Jalrinor.Events;
@@ -17,10 +15,6 @@ using ItemInfoEvent = Jalrinor.Excel.ShooterData.ItemInfoEvent;
 namespace Shooter.Tests {
     // Issue 3: data, player state and economy.
     public class DataTests : EngineTest {
-        public DataTests() {
-            FreshSingletons();
-        }
-
         static ShooterData Data { get { return ShooterData.Instance; } }
         static GameContext Ctx { get { return GameContext.Instance; } }
         static BgTimer Timers { get { return SingletonScript<BgTimer>.Instance; } }
@@ -40,21 +34,6 @@ namespace Shooter.Tests {
 
         static string Ids<T>( IEnumerable<T> rows, Func<T, object> f ) {
             return string.Join( " ", rows.Select( f ) );
-        }
-
-        // A process restart: scene, tables and in-memory singletons go; PlayerPrefs and the save file stay.
-        static void Restart() {
-            Engine.Reset();
-            ShooterData.Reload();
-            FreshSingletons();
-        }
-
-        // These singletons outlive Engine.Reset in the test process; a new process starts them empty.
-        static void FreshSingletons() {
-            const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
-            typeof( Singleton<GameContext> ).GetField( "instance", statics ).SetValue( null, null );
-            typeof( Singleton<DailyChallengeManager> ).GetField( "instance", statics ).SetValue( null, null );
-            ( (IDictionary)typeof( EventManager ).GetField( "handlers", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( EventManager.Instance ) ).Clear();
         }
 
         static List<T> Posted<T>() {

@@ -1,4 +1,9 @@
+using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
+using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
 using UnityEngine;
 using Xunit;
@@ -7,17 +12,30 @@ using Xunit;
 
 namespace Shooter.Tests {
     /// <summary>
-    /// Every test starts on an empty scene at time 0 with no saved player state.
+    /// Every test starts as a fresh install: an empty scene at time 0, no saved player state.
     /// </summary>
     public abstract class EngineTest {
         protected EngineTest() {
-            Engine.Reset();
             PlayerPrefs.DeleteAll();
             if ( File.Exists( ShooterData.SavePath ) ) {
                 File.Delete( ShooterData.SavePath );
             }
+            Restart();
+            UnityEngine.Random.seed = 1;
+        }
+
+        // A process restart: the scene, the tables and the in-memory singletons go; PlayerPrefs
+        // and the save file stay.
+        protected static void Restart() {
+            Engine.Reset();
             ShooterData.Reload();
-            Random.seed = 1;
+            const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+            foreach ( Type type in typeof( ShooterData ).Assembly.GetTypes() ) {
+                if ( type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof( Singleton<> ) ) {
+                    type.BaseType.GetField( "instance", statics ).SetValue( null, null );
+                }
+            }
+            ( (IDictionary)typeof( EventManager ).GetField( "handlers", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( EventManager.Instance ) ).Clear();
         }
 
         protected static T Add<T>( string name ) where T : Component {
