@@ -23,6 +23,7 @@ namespace Host {
         // Opens a scene as the game starts it; ShooterPlaying takes the mission to play.
         public static void Open( string scene, string missionId ) {
             Engine.sceneBuilder = Build;
+            com.veltevia.gameserver.shooter.ShooterClientPool.server = new GameServer.ShooterServer( Application.persistentDataPath ).Handle;
             if ( missionId != null ) {
                 MissionInfo mission = ShooterData.Instance.GetDataItem<MissionInfo>( missionId );
                 if ( mission == null ) {
@@ -95,8 +96,14 @@ namespace Host {
             return sb.ToString();
         }
 
+        // An object by name, or by a path from a named object ("row/btn") for one inside a list row.
         public static GameObject Find( string name ) {
-            GameObject go = GameObjectPool.Instance.Find( name );
+            string[] path = name.Split( new char[] { '/' }, 2 );
+            GameObject go = GameObjectPool.Instance.Find( path[0] );
+            if ( go != null && path.Length > 1 ) {
+                Transform child = go.transform.Find( path[1] );
+                go = child == null ? null : child.gameObject;
+            }
             if ( go == null ) {
                 throw new ArgumentException( "no object " + name );
             }

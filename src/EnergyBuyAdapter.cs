@@ -1,6 +1,7 @@
 using UnityEngine;
 using Jalrinor.Excel;
 using Jalrinor.Cs;
+using Jalrinor.UI;
 
 public class EnergyBuyAdapter : MonoBehaviour
 {

@@ -1386,10 +1386,9 @@ public class InputSoldierController : AbsSoldierController, IInputController
         AbsShooterHit hit = null;
         GetAimHit(out hit);
 
-        // Past the given distance the point is clamped onto the camera ray, so with distance 50 a
-        // hit at 120 gives the point 50 units along the ray. This reads hit.distance straight
-        // away, so it needs GetAimHit to have returned a hit.
-        if (hit.distance >distance)
+        // Past the given distance, or with nothing hit, the point is clamped onto the camera ray,
+        // so with distance 50 a hit at 120 gives the point 50 units along the ray.
+        if (hit == null || hit.distance >distance)
         {
            var ray = Camera.main.ScreenPointToRay(GetAimScreenPosition());
            return ray.origin + ray.direction.normalized*distance;

@@ -22,8 +22,7 @@ public class LevelState : AbsShooterMainCoroutineUIState {
 			ShooterMessageHelper.OnType(messages).Case((MissionInfo mission) => {
 				GameObjectPool.Instance.FindComponent<MissionGroupAdapter>("_UI").Goto(mission.mission_group - 1);
 			}).Default(() => {
-				// GetLatestMissionGroup is passed without subtracting 1.
-				GameObjectPool.Instance.FindComponent<MissionGroupAdapter>("_UI").Goto(ShooterData.Instance.GetLatestMissionGroup());
+				GameObjectPool.Instance.FindComponent<MissionGroupAdapter>("_UI").Goto(ShooterData.Instance.GetLatestMissionGroup() - 1);
 			});
 		}
 	}

@@ -2,6 +2,7 @@ using UnityEngine;
 using Dev;
 using com.veltevia.gameserver.shooter;
 using Jalrinor.Excel;
+using Jalrinor.UI;
 /// <summary>
 /// Shows the local player's PvP standing. Power is taken from local weapon data, the rest from the
 /// response.

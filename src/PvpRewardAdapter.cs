@@ -26,9 +26,8 @@ public class PvpRewardAdapter : AbsUITableListAdapter<ShooterResponse.Types.Rewa
 	}
 
 	void Update(){
-		// The cast applies before the multiplication, so elapsed time counts in whole seconds: 2.7
-		// s adds 2000 ms.
-		long tmpCurrent = serverCurrentTime + (long)(Time.realtimeSinceStartup - tmpTime)*1000;
+		// Server time advances by the realtime elapsed since the last reply, in ms.
+		long tmpCurrent = serverCurrentTime + (long)((Time.realtimeSinceStartup - tmpTime) * 1000);
 		timeLeft.text = string.Format ("ENDS IN: {0}", StringUtils.ToCountDown(endTime,tmpCurrent));
 		// The send flag makes sure the end of the period triggers only one refresh; Reset clears
 		// the flag when new data arrives.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Jalrinor.Excel;
 using Jalrinor.UI;
+using Jalrinor.Tasks;
 using com.veltevia.gameserver.shooter;
 
 public class PvpRewardedAdapter : AbsListAdapter<ShooterResponse.Types.Reward> {

@@ -80,8 +80,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState {
 							new TipsDialog.Message(w2.icon_id, "Immediately Upgrade",
 								"Failed? Never mind!\nTry upgrade your weapons!",
 								"OK", "", delegate () {
-									// Unlike the w1 branch, this does not call Last() before
-									// changing state.
+									SingletonScript<ShooterUIManager>.Instance.Last();
 									ChangeState("STATE_WEAPON", new object[] {w2});
 								}, delegate () {
 									SingletonScript<ShooterUIManager>.Instance.Last();

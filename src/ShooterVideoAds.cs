@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Jalrinor.Cs;
+using Jalrinor.UI;
 using Jalrinor.Excel;
 using Jalrinor.Events;
 

@@ -4,6 +4,7 @@ using System;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
+using Jalrinor.UI;
 
 /// <summary>
 /// Adapter for the shop weapon table. Each row shows exactly one of four panels: special offer,

@@ -21,6 +21,7 @@ namespace Jalrinor.Cs {
         public Vector3 euler;
         public float shakeValue;
         private float shakeLeft;
+        private float recoil;
         private ICameraAction action;
 
         public ICameraAction currentAction {
@@ -80,8 +81,10 @@ namespace Jalrinor.Cs {
         /// <summary>
         /// Kicks the view up; a more accurate gun (acc towards 100) kicks less.
         /// </summary>
+        // A kick up of amount degrees for a gun of no accuracy that wears off within shakeTime.
         public void Recoil( float amount ) {
-            Rotate( new Vector3( -amount * Mathf.Max( 0, 100 - acc ) / 100f, 0, 0 ), 1 );
+            recoil = Mathf.Min( recoil + amount * Mathf.Max( 0, 100 - acc ) / 100f, 3f );
+            Apply();
         }
 
         public void Shake( float value ) {
@@ -96,6 +99,7 @@ namespace Jalrinor.Cs {
                 Shake( tricker.shakeScale );
             }
             shakeLeft = Mathf.Max( 0, shakeLeft - Time.deltaTime );
+            recoil = Mathf.Max( 0, recoil - Time.deltaTime * 3f / shakeTime );
             Apply();
         }
 
@@ -107,7 +111,7 @@ namespace Jalrinor.Cs {
             if ( shakeLeft > 0 ) {
                 shake = UnityEngine.Random.insideUnitSphere * shakeValue * shakeLeft / shakeTime * 10f;
             }
-            theCamera.transform.rotation = Quaternion.Euler( euler + shake );
+            theCamera.transform.rotation = Quaternion.Euler( euler + shake + new Vector3( -recoil, 0, 0 ) );
         }
 
         private Vector3 Clamp( Vector3 e ) {

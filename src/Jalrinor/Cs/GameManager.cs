@@ -35,6 +35,7 @@ namespace Jalrinor.Cs {
             playingSceneParam = ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" );
             if ( playingSceneParam != null && playingSceneParam.missionInfo != null ) {
                 gameTimer = new GameTimer { CurrentTime = playingSceneParam.missionInfo.time };
+                GameContext.Instance.tmp_current_mission = playingSceneParam.missionInfo.ID;
             }
         }
 
@@ -60,14 +61,15 @@ namespace Jalrinor.Cs {
         }
 
         // The hit item (or the item above the hit bone) is told Hitted; a combatant of another camp
-        // loses the attacker's ATK from CURRENT_HP; then it is told Damaged.
+        // loses the attacker's ATK from CURRENT_HP; then it is told Damaged. A combatant down behind
+        // its cover (IsShow false) is not hit.
         public void Attack( GameObject target, GameObject attacker, AbsShooterHit hit ) {
             AbsItem item = null;
             for ( Transform t = target.transform; t != null && item == null; t = t.parent ) {
                 item = t.GetComponent<AbsItem>();
             }
             AbsItem source = attacker.GetComponent<AbsItem>();
-            if ( item == null || source == null || item == source ) {
+            if ( item == null || source == null || item == source || item is AbsCombatantController && !item.Handle<bool>( source, MessageType.IsShow ) ) {
                 return;
             }
             item.Handle( source, MessageType.Hitted, source, hit );

@@ -577,5 +577,14 @@ namespace Jalrinor.Excel {
             }
             return skills[UnityEngine.Random.Range( 0, skills.Count )];
         }
+
+        // The PvP rank badge: one step up for each tenfold better rank, the lowest for unranked.
+        public static string GetMilitaryIcon( long rank ) {
+            int step = 6;
+            for ( long limit = 10; step > 1 && ( rank < 0 || rank >= limit ); limit *= 10 ) {
+                step--;
+            }
+            return "military_0" + step;
+        }
     }
 }
