@@ -1,4 +1,5 @@
 using Jalrinor.Cs;
+using Jalrinor.Tasks;
 using Jalrinor.UI;
 using UnityEngine;
 
@@ -83,7 +84,7 @@ namespace Host {
             SlyderAdapter wheel = Add<SlyderAdapter>( slyder + "UISlyder" );
             wheel.freeRolls = Label( slyder + "UISlyder/slyder_01_rolls" );
             wheel.result = Label( slyder + "UISlyder/slyder_01_result" );
-            wheel.roll = Add<NGUIClick>( slyder + "UISlyder/slyder_01_btn01" );
+            wheel.roll = Button( slyder + "UISlyder/slyder_01_btn01", UIAction.Call, "ShowAd" ).AddComponent<NGUIClick>();
             VideoButton( slyder + "slyder_video_btn", ShooterVideoAds.TYPE_LOTTERY );
 
             string energy = Path( Dialog( "energy_01panel", false ).transform ) + "/";
@@ -204,7 +205,7 @@ namespace Host {
             string ready = "_UI/ready_01panel/";
             Panel( "_UI/ready_01panel" );
             Button( ready + "ready_01_back01", UIAction.Back );
-            Go( ready + "ready_01_start01" );
+            Button( ready + "ready_01_start01", UIAction.Call, "ShowAd" ).AddComponent<NGUIClick>().onClick += ( go, obj ) => TaskManager.Instance.Submit( new UIStartMission() );
             Label( ready + "ready_01_time01" ).enabled = false;
             Add<UISprite>( ready + "ready_01_warning02" ).enabled = false;
             CollectionCount count = Add<CollectionCount>( ready + "CollectionCountReady" );

@@ -50,6 +50,13 @@ namespace Host {
             Cover( "Terrain/spawn_02", new Vector3( 6, 0, 20 ), 180 ).gameObject.AddComponent<MissionPoint>();
             Cover( "Terrain/spawn_03", new Vector3( -4, 0, 12 ), 180 ).gameObject.AddComponent<MissionPoint>();
             Cover( "Terrain/point_01", new Vector3( -8, 0, 24 ), 180 ).gameObject.AddComponent<MissionPoint>();
+            Cover( "Terrain/spawn_04", new Vector3( -6, 0, 20 ), 180 ).gameObject.AddComponent<MissionPoint>();
+            Cover( "Terrain/point_03", new Vector3( -4, 0, 16 ), 180 ).gameObject.AddComponent<MissionPoint>();
+            Go( "Terrain/point_02", typeof( MissionPoint ) ).transform.position = new Vector3( 10, 0, 30 );
+            Add<BossBlindageGroup>( "Terrain/boss_covers" );
+            Cover( "Terrain/boss_covers/boss_cover_01", new Vector3( 3, 0, 26 ), 180 );
+            Cover( "Terrain/boss_covers/boss_cover_02", new Vector3( -3, 0, 26 ), 180 );
+            Add<TeammateBlindageGroup>( "Terrain/teammate_covers" ).defaultBlindage = Cover( "Terrain/teammate_covers/teammate_cover_01", new Vector3( 6, 0, 0 ), 0 );
             BoxCollider crate = Add<BoxCollider>( "Terrain/crate" );
             crate.gameObject.AddComponent<BackgroundItem>();
             crate.transform.position = new Vector3( -10, 0, 15 );
@@ -64,19 +71,18 @@ namespace Host {
             input.weaponIndex = 0;
             input.weaponBack = Go( "player/Bip001/weapon_back" ).transform;
 
+            // The harbor mission's scene holds a teammate with its gun.
+            if ( ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" ).missionInfo.mission_scene == "ShooterMission02" ) {
+                GameObject mate = Soldier( "teammate", "Player", typeof( TeammateSoldierController ) );
+                mate.transform.position = new Vector3( 6, 0, -6 );
+                mate.AddComponent<DummyLookAt>();
+                mate.AddComponent<LookAt>();
+                AbsWeapon gun = ( (GameObject)UnityEngine.Object.Instantiate( Resources.Load( "Prefabs/Weapon/WP_submachine_01" ) ) ).GetComponent<AbsWeapon>();
+                gun.SetWeaponInfo( Jalrinor.Excel.ShooterData.Instance.GetWeaponInfo( "Weapon_01" ) );
+                mate.GetComponent<TeammateSoldierController>().weapon = gun;
+            }
             Go( "_GameCommander", typeof( PlayerCampCommader ), typeof( AICampCommander ), typeof( GameCommander ), typeof( GameManager ) );
             PlayingPanels();
-            // What the loss state the combat posts looks up, should issue 7's panels not hold it.
-            Go( "_UI/lose_01panel", typeof( UIAnchor ), typeof( TweenAnchor ), typeof( TweenAlpha ) );
-            for ( int i = 1; i <= 3; i++ ) {
-                Label( "_UI/lose_01panel/lose_01_txt0" + i );
-                Add<UISprite>( "_UI/lose_01panel/lose_01_star0" + i );
-            }
-            foreach ( string name in new string[] { "lose_01_lv01", "lose_01_nub01", "lose_01_nub02" } ) {
-                Label( "_UI/lose_01panel/" + name );
-            }
-            Add<UIProgressBar>( "_UI/lose_01panel/lose_01_progress01" );
-            Panel( "_UI/lose_01panel" );
         }
 
         // The playing, pause, win and lose panels (issue 7).
@@ -112,6 +118,13 @@ namespace Host {
             foreach ( string id in new string[] { "enemy_01", "enemy_02", "boss_01", "enemy_pvp_01" } ) {
                 Engine.RegisterPrefab( "Prefabs/Enemy/" + id, Soldier( id, "Enermy", id == "boss_01" ? typeof( BossSoldierController ) : typeof( AISoldierController ) ) );
             }
+            GameObject carrier = Go( "carrier_01", typeof( AICarrierController ) );
+            carrier.layer = LayerMask.NameToLayer( "Enermy" );
+            carrier.AddComponent<NavMeshAgent>().speed = 3;
+            BoxCollider body = carrier.AddComponent<BoxCollider>();
+            body.center = new Vector3( 0, 1, 0 );
+            body.size = new Vector3( 2, 2, 4 );
+            Engine.RegisterPrefab( "Prefabs/Enemy/carrier_01", carrier );
             GameObject drum = Go( "oil_01" );
             drum.layer = LayerMask.NameToLayer( "Item" );
             drum.AddComponent<OilDrumController>();
@@ -125,8 +138,11 @@ namespace Host {
             for ( int i = 0; i <= 2; i++ ) {
                 Engine.RegisterPrefab( "Prefabs/Weapon/WP_sniper_0" + i, Weapon( "WP_sniper_0" + i, typeof( SniperGun ) ) );
             }
+            Engine.RegisterPrefab( "Prefabs/Weapon/WP_gatling_01", Weapon( "WP_gatling_01", typeof( PlayerGatlinGun ) ) );
             GameObject rpg = Weapon( "WP_RPG_01", typeof( Rpg ) );
             rpg.GetComponent<Rpg>().missile = Go( "WP_RPG_01/missile" );
+            // The launcher's stats as its prefab holds them: one rocket, a 0.5 s interval.
+            rpg.GetComponent<Rpg>().weaponInfo = new Jalrinor.Excel.WeaponInfo { ID = "WP_RPG_01", cart = 1, currentCart = 1, spe = 6, acc = 100 };
             Engine.RegisterPrefab( "Prefabs/Skill/WP_RPG_01", rpg );
             Engine.RegisterPrefab( "Prefabs/Weapon/Laser", Go( "Laser", typeof( LineRenderer ) ) );
             Engine.RegisterPrefab( "Prefabs/Skill/Grenade", Go( "Grenade", typeof( GrenadeItem ) ) );
@@ -145,6 +161,7 @@ namespace Host {
             cover.transform.position = position;
             cover.transform.eulerAngles = new Vector3( 0, turn, 0 );
             cover.blindageInfo = new AbsBlindage.BlindageInfo();
+            cover.shirkerPosition = cover.transform;
             return cover;
         }
 

@@ -256,7 +256,8 @@ public class AICampCommander : CampCommander
                 }
                 spawnTime = Time.time;
             }
-            AddCombatant(NewCombatant(aiInfo));
+            var combatant = NewCombatant(aiInfo);
+            PostSpawn(aiInfo, combatant != null ? combatant.gameObject : null);
             yield return null;
         }
     }

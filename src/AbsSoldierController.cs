@@ -461,7 +461,9 @@ public abstract class AbsSoldierController : AbsCombatantController
                 this.combatantAnimation.CrossFade(GetDieAnim());
             });
         yield return new WaitForSeconds(5);
-        recycleItem.Release();
+        // A soldier placed in the scene (the teammate) has no pool to go back to.
+        if (recycleItem != null)
+            recycleItem.Release();
     }
     /// <summary>
     /// Maps the current clip to a death clip facing the same way, so a soldier dies from the pose

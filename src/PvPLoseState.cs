@@ -2,6 +2,7 @@ using System;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
+using Jalrinor.UI;
 using System.Collections;
 using UnityEngine;
 using com.veltevia.gameserver.shooter;
@@ -100,9 +101,9 @@ public class PvpLoseState : AbsShooterPanelCoroutineUIState {
             }
         });
 
-        // The tweens come from lose_01panel, the mission lose panel, not from pvplose_01panel.
-        TweenAnchor ts = GameObjectPool.Instance.FindComponent<TweenAnchor>("lose_01panel");
-        TweenAlpha ta = GameObjectPool.Instance.FindComponent<TweenAlpha>("lose_01panel");
+        // The entry tweens belong to pvplose_01panel, the panel this state shows.
+        TweenAnchor ts = GameObjectPool.Instance.FindComponent<TweenAnchor>("pvplose_01panel");
+        TweenAlpha ta = GameObjectPool.Instance.FindComponent<TweenAlpha>("pvplose_01panel");
 
         ts.ResetToBeginning();
         ts.enabled = true;

@@ -2,6 +2,7 @@ using System;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
+using Jalrinor.UI;
 using System.Collections;
 using UnityEngine;
 using com.veltevia.gameserver.shooter;

@@ -1,4 +1,5 @@
 using Jalrinor.Cs;
+using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using Jalrinor.UI;
 using System.Collections;

@@ -1,5 +1,4 @@
 // Stand-in for the Adunion4Unity ad SDK bridge: records each ad request; a rewarded video counts as watched next frame.
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,15 +15,10 @@ public class Adunion4Unity {
             GameObject go = new GameObject( "Adunion4UnityDispatcher" );
             dispatcher = go.AddComponent<AdDispatcher>();
         }
-        dispatcher.StartCoroutine( CompleteVideo() );
+        dispatcher.videos++;
     }
 
     public void ShowFullScreenAd( string slotId ) {
         requests.Add( "fullscreen:" + slotId );
-    }
-
-    IEnumerator CompleteVideo() {
-        yield return null;
-        AdVedioCallBack.Instance.OnVideoCompleted();
     }
 }

@@ -1,8 +1,10 @@
 using System;
-using System.Reflection;
+using System.Collections.Generic;
 using Host;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
+using Jalrinor.Shooter.Messages;
+using Jalrinor.Tasks;
 using Jalrinor.UI;
 using UnityEngine;
 using Xunit;
@@ -10,6 +12,7 @@ using Xunit;
 namespace Shooter.Tests {
     // The ShooterPlaying scene of MissionInfo_01: the player behind the middle of three covers, two
     // soldiers at (0, 0, 20) and (6, 0, 20), an oil drum at (-4, 0, 12).
+    // MissionInfo_02 adds a sniper, a boss and the teammate; MissionInfo_03 the scripted units.
     public class CombatTests : EngineTest {
         static InputSoldierController Player {
             get { return GameManager.Instance.inputController; }
@@ -19,9 +22,10 @@ namespace Shooter.Tests {
             return Scenes.Find( id ).GetComponent<AISoldierController>();
         }
 
-        // A new process starts the player's shared aim cache afresh.
-        public CombatTests() {
-            typeof( InputSoldierController ).GetField( "sLastHitTime", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, -1f );
+        // The player survives whatever the enemies throw at it.
+        static void OpenTough( string mission ) {
+            GameContext.Instance.player_hp = 100000;
+            Open( mission );
         }
 
         static void Open( string mission = "MissionInfo_01" ) {
@@ -202,10 +206,11 @@ namespace Shooter.Tests {
             Scenes.Command( "drag -100 0" );
             Scenes.Command( "press war_01_fire_01" );
             Until( () => Player.CurrentEnum == CombatantStateType.Die, 60 );
-            Assert.Null( ShooterUIManager.Instance.currentStateName );
+            Assert.Equal( "STATE_PLAYING", ShooterUIManager.Instance.currentStateName );
             Scenes.Command( "wait 1.1" );
             Assert.Equal( "STATE_LOSE", ShooterUIManager.Instance.currentStateName );
             Assert.False( Player.enabled );
+            Assert.Empty( Player.weapons );
         }
 
         [Fact]
@@ -214,16 +219,17 @@ namespace Shooter.Tests {
             Assert.InRange( GameManager.Instance.gameTimer.CurrentTime, 236.5f, 237.5f );
             GameManager.Instance.gameTimer.CurrentTime = 0.5f;
             Scenes.Command( "wait 0.3" );
-            Assert.Null( ShooterUIManager.Instance.currentStateName );
+            Assert.Equal( "STATE_PLAYING", ShooterUIManager.Instance.currentStateName );
             Scenes.Command( "wait 0.3" );
             Assert.Equal( "STATE_LOSE", ShooterUIManager.Instance.currentStateName );
             Assert.False( Enemy( "AI_01_01" ).behaviorTree.started );
         }
 
-        [Fact( Skip = "STATE_WIN is WinState's, issue 7" )]
+        [Fact]
         public void KillingEveryRequiredEnemyPostsTheWin() {
             Open();
             KillFirst();
+            Scenes.Command( "wait 1" );
             Scenes.Command( "drag 45 0" );
             AISoldierController enemy = Enemy( "AI_01_02" );
             Until( () => enemy.CurrentEnum == CombatantStateType.Aim );
@@ -267,6 +273,192 @@ namespace Shooter.Tests {
             Assert.Equal( 0, enemy.characterInfo.currentHp );
             Scenes.Command( "wait 0.1" );
             Assert.Equal( CombatantStateType.Die, enemy.CurrentEnum );
+        }
+
+        [Fact]
+        public void ReloadButtonRefillsAndCrouchOrShieldStopFiringBehindCover() {
+            OpenTough( "MissionInfo_01" );
+            Player.weapon.weaponInfo.currentCart = 10;
+            Scenes.Command( "press war_01_reload_01" );
+            Assert.Equal( CombatantStateType.Reload, Player.CurrentEnum );
+            Scenes.Command( "wait 2" );
+            Assert.Equal( 30, Player.weapon.weaponInfo.currentCart );
+            Assert.Equal( 30, GameContext.Instance.GetKv<int>( "og_cart_current" ) );
+            Scenes.Command( "drag -100 0" );
+            foreach ( string button in new string[] { "war_01_crouch_01", "war_01_shield_01" } ) {
+                Scenes.Command( "press war_01_fire_01" );
+                Scenes.Command( "wait 0.5" );
+                Assert.Equal( CombatantStateType.Attack, Player.CurrentEnum );
+                Assert.True( GameManager.Instance.Handle<bool>( null, Player, MessageType.IsShow ) );
+                Scenes.Command( "press " + button );
+                Assert.Equal( CombatantStateType.Crouch, Player.CurrentEnum );
+                Assert.False( Player.Attacking );
+                Assert.False( GameManager.Instance.Handle<bool>( null, Player, MessageType.IsShow ) );
+                Scenes.Command( "release war_01_fire_01" );
+            }
+        }
+
+        [Fact]
+        public void RpgAndBomberHitTheEnemiesWhereThePlayerAims() {
+            OpenTough( "MissionInfo_01" );
+            Scenes.Command( "tap war_01_item_bg_03" );
+            Scenes.Command( "wait 1" );
+            Assert.Same( Player.rpg, Player.weapon );
+            Until( () => Enemy( "AI_01_01" ).CurrentEnum == CombatantStateType.Die, 4 );
+            Assert.Equal( 0, Enemy( "AI_01_02" ).characterInfo.currentHp );
+            Assert.Equal( 2, ShooterData.Instance.GetItemInfo( "Skill_03" ).count );
+            Assert.Equal( "Weapon_01", Player.weapon.weaponInfo.ID );
+            Restart();
+            GameContext.Instance.player_skill3 = "Skill_04";
+            OpenTough( "MissionInfo_01" );
+            Scenes.Command( "tap war_01_item_bg_03" );
+            Until( () => Enemy( "AI_01_01" ).CurrentEnum == CombatantStateType.Die, 4 );
+            Assert.Equal( 1, GameContext.Instance.og_bomber_used );
+            Assert.Equal( 2, ShooterData.Instance.GetItemInfo( "Skill_04" ).count );
+            Assert.NotNull( ShooterSoundManager.Instance.LastPlayed( "fx_bomber" ) );
+        }
+
+        // MissionInfo_03's boss (grenade, heal and RPG) and its scripted soldiers: a TNT carrier
+        // going to point_01, a patroller, an idler that lets the truck in and then disappears.
+        [Fact]
+        public void EnemySkillsKeepTheCampsCooldowns() {
+            OpenTough( "MissionInfo_03" );
+            AISoldierController boss = Enemy( "AI_03_01" );
+            Dictionary<string, List<float>> used = new Dictionary<string, List<float>>();
+            object last = null;
+            for ( int i = 0; i < 1500; i++ ) {
+                Engine.Step( Scenes.FRAME );
+                if ( i == 500 ) {
+                    boss.characterInfo.currentHp = 100;
+                }
+                object skill = boss.CurrentEnum == CombatantStateType.UseSkill ? boss.behaviorTree.input.messages[0] : null;
+                if ( skill != null && skill != last ) {
+                    string name = skill.GetType().Name;
+                    if ( !used.ContainsKey( name ) ) {
+                        used[name] = new List<float>();
+                    }
+                    used[name].Add( Time.time );
+                }
+                last = skill;
+            }
+            // The camp's cooldowns: grenades 5 s apart, heals and rockets 15 s; the first heal once hurt.
+            foreach ( var cooldown in new Dictionary<string, float> { { "GrenadeSkill", 5 }, { "HealSkill", 15 }, { "RpgSkill", 15 } } ) {
+                Assert.True( used[cooldown.Key].Count >= 2 );
+                for ( int i = 1; i < used[cooldown.Key].Count; i++ ) {
+                    Assert.True( used[cooldown.Key][i] - used[cooldown.Key][i - 1] >= cooldown.Value );
+                }
+            }
+            Assert.True( used["HealSkill"][0] > 3 + 500 * Scenes.FRAME );
+            Assert.True( boss.characterInfo.currentHp > 100 );
+            Assert.True( Player.characterInfo.currentHp < 100000 );
+        }
+
+        [Fact]
+        public void ScriptedTriggersMoveIdlePatrolGenerateTheTruckAndDisappear() {
+            OpenTough( "MissionInfo_03" );
+            AISoldierController tnt = Enemy( "AI_03_02" ), patrol = Enemy( "AI_03_03" ), idler = Enemy( "AI_03_04" );
+            Assert.Equal( CombatantStateType.Idle1, idler.CurrentEnum );
+            Assert.Equal( CombatantStateType.Patrol, patrol.CurrentEnum );
+            Assert.True( Scenes.Find( "war_01_boss01" ).activeSelf );
+            Scenes.Command( "wait 3" );
+            Assert.Equal( new Vector3( -4, 0, 16 ), patrol.transform.position );
+            Assert.Equal( new Vector3( -8, 0, 24 ), tnt.transform.position );
+            Assert.Equal( CombatantStateType.TNT, tnt.CurrentEnum );
+            AICarrierController truck = Scenes.Find( "AI_03_05" ).GetComponent<AICarrierController>();
+            Vector3 at = truck.transform.position;
+            Scenes.Command( "wait 2" );
+            Assert.True( Vector3.Distance( at, truck.transform.position ) > 3 );
+            Assert.False( idler.gameObject.activeSelf );
+            Assert.Equal( "Disappear", GameContext.Instance.GetKv<string>( "tmp_event_trigger" ) );
+            Scenes.Command( "wait 14" );
+            Assert.Equal( "TNT", GameContext.Instance.GetKv<string>( "tmp_event_trigger" ) );
+            Assert.True( CameraAction.Instance.shakeValue > 0 );
+        }
+
+        [Fact]
+        public void TheBossTakesAFreeCoverOfItsGroupAndShowsItsMarkerOnlyInTheScope() {
+            OpenTough( "MissionInfo_03" );
+            AISoldierController boss = Enemy( "AI_03_01" );
+            Assert.Equal( new Vector3( 3, 0, 26 ), boss.transform.position );
+            Assert.Same( BossBlindageGroup.Instance.blindages[0], boss.CurrentBlindage );
+            GameManager.Instance.Handle<bool>( Player, boss, MessageType.Aimed );
+            Assert.False( boss.infoTag.panel.activeSelf );
+            CameraAction.Instance.SetCurrentAction( typeof( SniperAction ) );
+            GameManager.Instance.Handle<bool>( Player, boss, MessageType.Aimed );
+            Assert.True( boss.infoTag.panel.activeSelf );
+            GameManager.Instance.Handle<bool>( Player, boss, MessageType.UnAimed );
+            Assert.False( boss.infoTag.panel.activeSelf );
+        }
+
+        [Fact]
+        public void TheTeammateTakesItsCoverAndShootsTheEnemies() {
+            OpenTough( "MissionInfo_02" );
+            TeammateSoldierController mate = Scenes.Find( "teammate" ).GetComponent<TeammateSoldierController>();
+            Assert.Equal( new Vector3( 6, 0, 0 ), mate.transform.position );
+            Until( () => GameContext.Instance.GetKv<int>( "og_enemy_killed" ) > 0, 20 );
+            Assert.Equal( 0, GameContext.Instance.og_shot_count );
+        }
+
+        [Fact]
+        public void AimingMarksTheEnemyAndLookingAwayUnmarksIt() {
+            Open();
+            AISoldierController enemy = Enemy( "AI_01_01" );
+            Assert.True( enemy.infoTag.Enabled );
+            Assert.Equal( PlayerAimedTask.YELLOW, GameObjectPool.Instance.FindComponent<UIWidget>( "war_01_aim01" ).color );
+            Scenes.Command( "drag -100 0" );
+            Assert.False( enemy.infoTag.Enabled );
+            Assert.Equal( Color.white, GameObjectPool.Instance.FindComponent<UIWidget>( "war_01_aim01" ).color );
+        }
+
+        [Fact]
+        public void TheSniperLaserFollowsItsHits() {
+            OpenTough( "MissionInfo_02" );
+            SniperGun gun = (SniperGun)Enemy( "AI_02_02" ).weapon;
+            Until( () => gun.laserLine.enabled, 30 );
+            Scenes.Command( "wait 0.1" );
+            Assert.Equal( gun.hit.point, gun.laserLine.GetPosition( 1 ) );
+            Assert.Equal( gun.firePosition.transform.position, gun.laserLine.GetPosition( 0 ) );
+        }
+
+        [Fact]
+        public void GatlingTakesItsPowerFromBothGunsAndTheLoaderShowsThem() {
+            Open();
+            PlayerGatlinGun gatling = Jalrinor.Res.ResManager.InstantiateComponent<PlayerGatlinGun>( "Prefabs/Weapon/WP_gatling_01" );
+            Assert.Equal( ( 100 + 120 ) / 10f, gatling.weaponInfo.dmg );
+            Assert.Equal( 120, gatling.weaponInfo.currentCart );
+            Assert.Equal( 3f / 90, gatling.Interval, 4 );
+            PlayerWeaponLoader loader = Add<PlayerWeaponLoader>( "loader" );
+            loader.hand = new GameObject( "hand" ).transform;
+            loader.back = new GameObject( "back" ).transform;
+            Scenes.Command( "wait 0.1" );
+            Assert.Equal( "Weapon_01", loader.currentWeapon1.weaponInfo.ID );
+            Assert.Same( loader.hand, loader.currentWeapon1.transform.parent );
+            Assert.Same( loader.back, loader.currentWeapon2.transform.parent );
+            AbsWeapon old = loader.currentWeapon1;
+            GameContext.Instance.player_weapon1 = "Weapon_03";
+            Scenes.Command( "wait 0.1" );
+            Assert.Equal( "Weapon_03", loader.currentWeapon1.weaponInfo.ID );
+            Assert.True( old == null );
+        }
+
+        [Fact]
+        public void ThePvpMissionSpawnsTheChosenEnemyAndWeakerCopies() {
+            Scenes.Open( "ShooterMain", null );
+            Scenes.Command( "tap mainmenu_01_btn05" );
+            Scenes.Command( "wait 1" );
+            Scenes.Command( "tap pvp_enemyfire1Button" );
+            var rival = ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" ).enemyInfo;
+            Scenes.Open( "ShooterPlaying", null );
+            Scenes.Command( "wait 3" );
+            AISoldierController first = Enemy( "AI_Pvp_01" );
+            Assert.Equal( rival.Name, first.characterInfo.name );
+            Assert.Equal( rival.Level, first.characterInfo.level );
+            Assert.Equal( new string[] { rival.Weapon1, rival.Weapon2 }, first.weapons.ConvertAll( w => w.weaponInfo.ID ).ToArray() );
+            Assert.Equal( ShooterData.Instance.SelectAll<Levelup>()[rival.Level - 1].hp, first.characterInfo.hp );
+            GameObject second = GameObjectPool.Instance.Find( "AI_Pvp_02" );
+            if ( second != null ) {
+                Assert.Equal( first.characterInfo.hp / 4, second.GetComponent<AISoldierController>().characterInfo.hp );
+            }
         }
     }
 }

@@ -35,6 +35,12 @@ namespace Shooter.Tests {
                     type.BaseType.GetField( "instance", statics ).SetValue( null, null );
                 }
             }
+            // The player's shared aim cache starts empty, as in a new process.
+            Type input = typeof( InputSoldierController );
+            input.GetField( "sHit", statics ).SetValue( null, null );
+            input.GetField( "sResult", statics ).SetValue( null, false );
+            input.GetField( "sLastHitTime", statics ).SetValue( null, 0f );
+            input.GetField( "aimCamera", statics ).SetValue( null, null );
             ( (IDictionary)typeof( EventManager ).GetField( "handlers", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( EventManager.Instance ) ).Clear();
         }
 

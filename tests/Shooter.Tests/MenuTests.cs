@@ -320,6 +320,27 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void Ready_StartChargesEnergyAndPlaysTheMission_FreeOnceAfterEnergyExtra_EnergyScreenWhenShort() {
+            OpenMain();
+            Do( "tap mainmenu_01_mission01", "wait 0.5", "tap level_01_mission", "wait 0.5", "tap ready_01_start01" );
+            Assert.Equal( "ShooterPlaying", Application.loadedLevelName );
+            Assert.Equal( "MissionInfo_01", Playing.missionInfo.ID );
+            Assert.Equal( 4, Count( "item03" ) );
+
+            Context.tmp_energy_free = true;
+            OpenReady( "MissionInfo_01" );
+            Do( "tap ready_01_start01" );
+            Assert.Equal( 4, Count( "item03" ) );
+            Assert.False( Context.tmp_energy_free );
+
+            Give( "item03", -4 );
+            OpenReady( "MissionInfo_01" );
+            Do( "tap ready_01_start01" );
+            Assert.Equal( "STATE_ENERGY", UI.currentStateName );
+            Assert.Equal( "ShooterMain", Application.loadedLevelName );
+        }
+
+        [Fact]
         public void Ready_SecondUpgradeOfferClosesItsDialogBeforeTheWeaponScreen() {
             foreach ( WeaponInfo w in ShooterData.Instance.SelectAll<WeaponInfo>() ) {
                 w.isOwned = true;
