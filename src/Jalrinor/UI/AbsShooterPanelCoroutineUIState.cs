@@ -1,40 +1,7 @@
-using System.Collections;
-
 namespace Jalrinor.UI {
     /// <summary>
-    /// A panel or result screen: entering or coming back shows its panel and resets it; it hides when another
-    /// screen replaces it, and stays beneath a dialog.
+    /// A panel or result screen: shown, reset and hidden as a full-screen menu is.
     /// </summary>
-    public abstract class AbsShooterPanelCoroutineUIState : AbsShooterCoroutineUIState {
-        public abstract void Reset( AbsUIState fromState, params object[] messages );
-
-        public override IEnumerator Usurp( AbsUIState state, params object[] messages ) {
-            return Show( state, messages );
-        }
-
-        public override IEnumerator Usurped( AbsUIState state, params object[] messages ) {
-            return Hide( state );
-        }
-
-        public override IEnumerator Suppress( AbsUIState state, params object[] messages ) {
-            return Show( state, messages );
-        }
-
-        public override IEnumerator Suppressed( AbsUIState state, params object[] messages ) {
-            return Hide( state );
-        }
-
-        private IEnumerator Show( AbsUIState state, object[] messages ) {
-            GameObjectPool.Instance.Find( GoName() ).SetActiveRecursively( true );
-            Reset( state, messages );
-            yield break;
-        }
-
-        private IEnumerator Hide( AbsUIState next ) {
-            if ( !( next is AbsShooterDialogCoroutineUIState ) ) {
-                GameObjectPool.Instance.Find( GoName() ).SetActiveRecursively( false );
-            }
-            yield break;
-        }
+    public abstract class AbsShooterPanelCoroutineUIState : AbsShooterMainCoroutineUIState {
     }
 }

@@ -4,17 +4,10 @@ using UnityEngine;
 
 namespace Jalrinor.UI {
     // The shop's chest tab: the weapon part fragments, one a buy.
-    public class ChestAdapter : AbsListAdapter<ItemInfo> {
-        public override void Reset() {
-            Items = ShooterData.Instance.SelectAll<ItemInfo>().FindAll( i => i.ID.StartsWith( "part_frag" ) );
-            base.Reset();
-        }
-
+    public class ChestAdapter : PartFragAdapter {
         public override void ResetView( int index, GameObject view ) {
+            base.ResetView( index, view );
             ItemInfo item = GetItem( index );
-            NGUIRes.SetIcon( GetViewComponent<UISprite>( view, "icon" ), item.icon );
-            NGUIRes.SetText( GetViewComponent<UILabel>( view, "name" ), item.name );
-            NGUIRes.SetText( GetViewComponent<UILabel>( view, "count" ), "X" + item.count );
             NGUIRes.SetIcon( GetViewComponent<UISprite>( view, "buy/price_icon" ), ShooterData.Instance.GetItemInfo( item.price ).icon );
             NGUIRes.SetText( GetViewComponent<UILabel>( view, "buy/price" ), item.price_count.ToString() );
             NGUIClick buy = GetViewComponent<NGUIClick>( view, "buy" );
