@@ -460,5 +460,72 @@ namespace Shooter.Tests {
                 Assert.Equal( first.characterInfo.hp / 4, second.GetComponent<AISoldierController>().characterInfo.hp );
             }
         }
+
+        [Fact]
+        public void APatrollerWhoseCoverFallsRunsToAnotherCover() {
+            OpenTough( "MissionInfo_03" );
+            AISoldierController patrol = Enemy( "AI_03_03" );
+            Scenes.Command( "wait 3" );
+            AbsBlindage cover = patrol.CurrentBlindage;
+            Assert.Equal( "point_03", cover.name );
+            cover.StartCoroutine( cover.OnTick( BlindageStateType.Die, null ) );
+            Scenes.Command( "wait 0.1" );
+            Assert.Equal( CombatantStateType.Goto, patrol.CurrentEnum );
+            Assert.NotNull( patrol.CurrentBlindage );
+            Assert.NotSame( cover, patrol.CurrentBlindage );
+        }
+
+        [Fact]
+        public void AtALeftStandingCoverTheGunSwapPlaysTheStandingHideChange() {
+            Open();
+            Scenes.Find( "player_cover_01" ).GetComponent<Blindage>().blindageInfo.animType = AbsSoldierController.AnimType.LeftStand;
+            Scenes.Command( "press war_01_btn52" );
+            Scenes.Command( "wait 2" );
+            Assert.Equal( CombatantStateType.Crouch, Player.CurrentEnum );
+            Scenes.Command( "press war_01_change_01" );
+            Assert.Equal( "stand_change_left", Player.combatantAnimation.currentAnim );
+        }
+
+        [Fact]
+        public void AShootingSoldierAtARightCoverFlinchesToTheRight() {
+            Scenes.Open( "ShooterPlaying", "MissionInfo_01" );
+            Scenes.Find( "spawn_01" ).GetComponent<Blindage>().blindageInfo.animType = AbsSoldierController.AnimType.RightCrouch;
+            Scenes.Command( "wait 3" );
+            AISoldierController enemy = Enemy( "AI_01_01" );
+            Until( () => enemy.CurrentEnum == CombatantStateType.Aim );
+            Assert.Equal( "stand_shoot_right", enemy.combatantAnimation.currentAnim );
+            AbsShooterHit hit;
+            InputSoldierController.GetAimHit( out hit );
+            GameManager.Instance.Attack( enemy.gameObject, Player.gameObject, hit );
+            Assert.Equal( "hited_shoot_right", enemy.combatantAnimation.currentAnim );
+        }
+
+        [Fact]
+        public void CommandsRunTheirStartProcessAndFinishStepsInOrder() {
+            foreach ( ICommando command in new ICommando[] { new RecShoot(), new RecHide(), new RecFindBlindage() } ) {
+                log.Clear();
+                command.Execute();
+                Assert.Equal( new[] { "start", "process", "finish" }, log );
+            }
+        }
+
+        static readonly List<string> log = new List<string>();
+        class RecShoot : Shoot {
+            public override void OnStart() { log.Add( "start" ); }
+            public override void OnProccess() { log.Add( "process" ); }
+            public override void OnFinish() { log.Add( "finish" ); }
+        }
+
+        class RecHide : Hide {
+            public override void OnStart() { log.Add( "start" ); }
+            public override void OnProccess() { log.Add( "process" ); }
+            public override void OnFinish() { log.Add( "finish" ); }
+        }
+
+        class RecFindBlindage : FindBlindage {
+            public override void OnStart() { log.Add( "start" ); }
+            public override void OnProccess() { log.Add( "process" ); }
+            public override void OnFinish() { log.Add( "finish" ); }
+        }
     }
 }

@@ -204,6 +204,9 @@ namespace Shooter.Tests {
         [Fact]
         public void DailyReward_BadgeRowsAndClaim() {
             OpenMain();
+            // Reopened the same day no new day is posted: the badge counts when it wakes on the main menu.
+            Restart();
+            OpenMain();
             Assert.Equal( "1", Text( "mainmenu_01_dailycount" ) );
             Assert.True( At( "mainmenu_01_dailybadge" ).GetComponent<UISprite>().enabled );
             Do( "tap mainmenu_01_daily01", "wait 0.5" );

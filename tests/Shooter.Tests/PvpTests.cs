@@ -124,6 +124,9 @@ namespace Shooter.Tests {
             Assert.Equal( "Top 10", Row( prizes.views[1], "weeklyprize_01_label01/weeklyprize_01_txt02" ) );
             Assert.Equal( "30", Row( prizes.views[1], "weeklyprize_01_panelprizeinof02/weeklyprize_01_prizenub01" ) );
             Assert.Matches( "ENDS IN: .*00:00:0[12]", Text( "pvp_prize_time" ) );
+            // The countdown follows the server's clock to the millisecond, not in whole seconds.
+            Scenes.Command( "wait 0.8" );
+            Assert.Equal( "ENDS IN: " + StringUtils.ToCountDown( prizes.endTime, ShooterServer.clock() ), Text( "pvp_prize_time" ) );
             int bucks = Count( "item01" );
             int frags = Count( "Fragment3" );
             Scenes.Command( "wait 4" );
