@@ -260,6 +260,15 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void ABackgroundItemPlaysItsEffectAndSoundWhereItIsHit() {
+            Open();
+            GameObject crate = Scenes.Find( "crate" );
+            GameManager.Instance.Attack( crate, Player.gameObject, new ShooterGameObjectHit( crate ) );
+            Assert.Equal( crate.transform.position, Jalrinor.Effect.EffectsManager.Instance.Last( Jalrinor.Effect.EffectsManager.EffectType.WFXM_BImpactSoftBodyHole ).position );
+            Assert.Equal( crate.transform.position, ShooterSoundManager.Instance.LastPlayed( "fx_hit1" ).position );
+        }
+
+        [Fact]
         public void ValueOperatorsChangeByValueAndByPercent() {
             Open();
             AISoldierController enemy = Enemy( "AI_01_01" );
