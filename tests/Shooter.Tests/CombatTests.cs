@@ -202,6 +202,7 @@ namespace Shooter.Tests {
 
         [Fact]
         public void ThePlayersDeathPostsTheLoss() {
+            GameContext.Instance.player_hp = 20;
             Open();
             Scenes.Command( "drag -100 0" );
             Scenes.Command( "press war_01_fire_01" );
