@@ -1,19 +1,8 @@
-using Jalrinor.Excel;
-using UnityEngine;
-
 namespace Jalrinor.UI {
     // The weapon part fragments held, one row each.
-    public class PartFragAdapter : AbsListAdapter<ItemInfo> {
-        public override void Reset() {
-            Items = ShooterData.Instance.SelectAll<ItemInfo>().FindAll( i => i.ID.StartsWith( "part_frag" ) );
-            base.Reset();
-        }
-
-        public override void ResetView( int index, GameObject view ) {
-            ItemInfo item = GetItem( index );
-            NGUIRes.SetIcon( GetViewComponent<UISprite>( view, "icon" ), item.icon );
-            NGUIRes.SetText( GetViewComponent<UILabel>( view, "name" ), item.name );
-            NGUIRes.SetText( GetViewComponent<UILabel>( view, "count" ), "X" + item.count );
+    public class PartFragAdapter : AbsItemCountAdapter {
+        protected override string IdPrefix {
+            get { return "part_frag"; }
         }
     }
 }
