@@ -28,9 +28,5 @@ namespace UnityEngine {
             }
             return System.Array.IndexOf( names, layerName );
         }
-
-        public static string LayerToName( int layer ) {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
-        }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine {
         public const float Infinity = float.PositiveInfinity;
         public const float Epsilon = float.Epsilon;
         public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 360f / ( PI * 2f );
 
         public static float Abs( float f ) {
             return Math.Abs( f );
@@ -81,20 +80,12 @@ namespace UnityEngine {
             return (float)Math.Acos( f );
         }
 
-        public static bool Approximately( float a, float b ) {
-            return Abs( b - a ) < Max( 1e-6f * Max( Abs( a ), Abs( b ) ), Epsilon * 8f );
-        }
-
         public static float Repeat( float t, float length ) {
             return Clamp( t - (float)Math.Floor( t / length ) * length, 0f, length );
         }
 
         public static int FloorToInt( float f ) {
             return (int)Math.Floor( f );
-        }
-
-        public static int RoundToInt( float f ) {
-            return (int)Math.Round( f );
         }
     }
 }

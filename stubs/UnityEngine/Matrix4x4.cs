@@ -141,12 +141,6 @@ namespace UnityEngine {
                 m20 * point.x + m21 * point.y + m22 * point.z + m23 );
         }
 
-        public Vector3 MultiplyPoint( Vector3 point ) {
-            Vector3 v = MultiplyPoint3x4( point );
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            return v / w;
-        }
-
         public Vector3 MultiplyVector( Vector3 vector ) {
             return new Vector3(
                 m00 * vector.x + m01 * vector.y + m02 * vector.z,

@@ -54,15 +54,5 @@ namespace UnityEngine {
             }
             return (int[])m_SubMeshes[submesh].Clone();
         }
-
-        public void SetTriangles( int[] triangles, int submesh ) {
-            if ( submesh < 0 ) {
-                throw new System.IndexOutOfRangeException( "Failed setting triangles. Submesh index is out of bounds." );
-            }
-            while ( m_SubMeshes.Count <= submesh ) {
-                m_SubMeshes.Add( new int[0] );
-            }
-            m_SubMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0];
-        }
     }
 }

@@ -78,18 +78,6 @@ namespace UnityEngine {
             return localToWorldMatrix.MultiplyPoint3x4( position );
         }
 
-        public Vector3 InverseTransformPoint( Vector3 position ) {
-            return worldToLocalMatrix.MultiplyPoint3x4( position );
-        }
-
-        public Vector3 TransformDirection( Vector3 direction ) {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection( Vector3 direction ) {
-            return Quaternion.Inverse( rotation ) * direction;
-        }
-
         public void LookAt( Vector3 worldPosition ) {
             Vector3 dir = worldPosition - position;
             if ( dir.sqrMagnitude < 1e-12f ) {

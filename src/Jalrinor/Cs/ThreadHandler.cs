@@ -16,14 +16,6 @@ namespace Jalrinor.Cs {
         private readonly ConcurrentQueue<Action> completions = new ConcurrentQueue<Action>();
         private readonly List<Task> running = new List<Task>();
 
-        /// <summary>
-        /// Works started and not yet delivered on the main thread (stand-in: lets a caller step
-        /// frames until it is 0).
-        /// </summary>
-        public int Pending {
-            get { return running.Count + completions.Count; }
-        }
-
         public void Run( Action work ) {
             Run<int>( () => {
                 work();
