@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Host {
     /// <summary>
     /// Opens a scene and plays it from typed input: tap NAME, press NAME, release NAME, drag DX DY,
-    /// wait SECONDS; prints the UI state and the labels that changed after each line.
+    /// wait SECONDS, back, type NAME TEXT; prints the UI state and the labels that changed after each line.
     /// </summary>
     public static class Program {
         public static int Main( string[] args ) {

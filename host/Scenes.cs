@@ -69,6 +69,10 @@ namespace Host {
             case "back":
                 ShooterUIManager.Instance.Back();
                 break;
+            case "type":
+                string[] t = arg.Split( new char[] { ' ' }, 2 );
+                Find( t[0] ).GetComponent<UILabel>().text = t.Length > 1 ? t[1] : "";
+                break;
             case "drag":
                 string[] d = arg.Split( ' ' );
                 Drag( new Vector2( Number( d[0] ), Number( d[1] ) ) );
