@@ -223,15 +223,37 @@ namespace Shooter.Tests {
             Assert.Equal( before, GameContext.Instance.player_name );
         }
 
-        [Fact]
-        public void BackFromMatch_PvpScreenRefreshesFromServer() {
+        // Fights the first enemy (Moss), ends the match with the given result and takes the result
+        // screen's way back to the PvP screen.
+        static void Fight( string result, string button ) {
             Enter();
-            // The result screens' way back to the PvP screen.
-            Jalrinor.Tasks.TaskManager.Instance.Submit( new Jalrinor.Tasks.UIPvpMission() );
+            Scenes.Command( "tap pvp_enemyfire1Button" );
+            Scenes.Command( "tap ready_01_start01" );
+            Scenes.Command( "wait 2.5" );
+            GameManager.Post( GameEvent.GameEventType.GameOver, result );
+            Scenes.Command( "wait 1" );
+            Scenes.Command( "tap " + button );
             Scenes.Command( "wait 1" );
             Assert.Equal( "STATE_PVP", State );
+        }
+
+        [Fact]
+        public void WonFight_ServerCreditsThePlayerAndThePanelShowsIt() {
+            Fight( "STATE_PVP_WIN", "pvpwin_01_btn01" );
+            Assert.Equal( "20", Text( "pvp_honor" ) );
+            Assert.Equal( "110", Text( "pvp_medal" ) );
+            Assert.Equal( "#8", Text( "pvp_rank" ) );
+        }
+
+        [Fact]
+        public void LostFight_ServerCreditsTheEnemyAndItsRowShowsIt() {
+            Fight( "STATE_PVP_LOSE", "pvplose_01_btn01" );
+            Assert.Equal( "0", Text( "pvp_honor" ) );
             Assert.Equal( "100", Text( "pvp_medal" ) );
-            Assert.Equal( 5, Adapter<PvpEnemiesAdapter>().GetItemCount() );
+            GameObject moss = Adapter<PvpEnemiesAdapter>().views[4];
+            Assert.Equal( "Name:Moss", Row( moss, "pvp_enemyname1" ) );
+            Assert.Equal( "Score:20", Row( moss, "pvp_enemyrank1" ) );
+            Assert.Equal( "#8", Row( moss, "pvp_enemylv1" ) );
         }
     }
 }

@@ -42,6 +42,13 @@ namespace com.veltevia.gameserver.shooter {
             return request;
         }
 
+        // A PvP fight's result: PlayerContest when the player won, EnemiesContest when the enemy did.
+        public ShooterRequest Contest( bool won, string enemyId ) {
+            ShooterRequest request = User( won ? ShooterRequest.Types.Type.PlayerContest : ShooterRequest.Types.Type.EnemiesContest );
+            request.ItemId = enemyId;
+            return request;
+        }
+
         public void Send( ShooterRequest request, Action<ShooterResponse> callback ) {
             Func<ShooterRequest, ShooterResponse> target = server;
             SingletonScript<ThreadHandler>.Instance.Run<ShooterResponse>( () => {

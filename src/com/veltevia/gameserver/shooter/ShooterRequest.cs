@@ -1,7 +1,8 @@
 namespace com.veltevia.gameserver.shooter {
     /// <summary>
     /// A request to the game server; its Type comes back as the response's Code. A GetEnemies
-    /// request carries the player (added or updated), a GetShopItems request with an ItemId buys it.
+    /// request carries the player (added or updated), a GetShopItems request with an ItemId buys it,
+    /// a PlayerContest or EnemiesContest request names the enemy fought in ItemId.
     /// </summary>
     public sealed class ShooterRequest {
         public static class Types {
