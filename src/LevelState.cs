@@ -72,4 +72,13 @@ public class LevelState : AbsShooterMainCoroutineUIState {
 	public override string GoName() {
 		return "level_01panel";
 	}
+	
+	/// <summary>
+	/// With no previous screen (reached back from Ready) level select goes back to the main menu.
+	/// </summary>
+	public override AbsUIState LastState {
+		get {
+			return base.LastState ?? SingletonScript<ShooterUIManager>.Instance.Get("STATE_MAIN");
+		}
+	}
 }

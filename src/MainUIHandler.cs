@@ -39,6 +39,7 @@ public class MainUIHandler : ShooterUIHandler
     {
         base.Awake();
         EventManager.Instance.Register<ShooterData.ItemInfoEvent>(OnItemInfoEvent);
+        DailyChallengeManager.Instance.GetTodayChallenges();
     }
 
     private void OnDestroy()

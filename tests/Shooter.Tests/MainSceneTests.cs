@@ -100,7 +100,7 @@ namespace Shooter.Tests {
             OpenMain();
             ShooterData.Instance.UpdateItemInfo( "Test", "item01", 500 );
             UI.Next( "STATE_NAME_INPUT" );
-            Do( "tap pvp_name_btn01" );
+            Do( "type pvp_name_txt105", "tap pvp_name_btn01" );
             Assert.Equal( "Name can not be null!", Text( "toast_label" ) );
             Do( "tap pvp_name_btn02" );
             Assert.Equal( "STATE_MAIN", UI.currentStateName );
@@ -149,7 +149,7 @@ namespace Shooter.Tests {
             Assert.Equal( "STATE_LEVEL", UI.currentStateName );
             Assert.False( Shown( "mainmenu_01panel" ) );
             Do( "back" );
-            Assert.Equal( "STATE_LEVEL", UI.currentStateName );
+            Assert.Equal( "STATE_MAIN", UI.currentStateName );
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Host;
 using Jalrinor.Cs;
@@ -159,7 +160,6 @@ namespace Shooter.Tests {
             Assert.Equal( "100->260", Text( "weapon_01_power" ) );
             UI.Next( "STATE_GOLD" );
             Do( "wait 0.5" );
-            GameObjectPool.Instance.FindComponent<WeaponGoList>( "_UI" ).weaponName.text = "";
             Do( "tap shop_01_back01", "wait 0.5" );
             Assert.Equal( "STATE_WEAPON", UI.currentStateName );
             Assert.Equal( "MP5", Text( "weapon_01_name" ) );
@@ -259,9 +259,12 @@ namespace Shooter.Tests {
             Assert.Equal( "STATE_MAIN", UI.currentStateName );
             Assert.Equal( "5/5", Text( "mainmenu_01_energy01count" ) );
             Assert.False( energy.time.enabled );
+            Do( "tap mainmenu_01_energy01", "wait 0.5", "tap energy_01_full", "wait 0.5" );
+            Assert.Equal( 5, Count( "item03" ) );
+            Assert.Equal( 80, Count( "item01" ) );
 
             Do( "tap mainmenu_01_energy01", "wait 0.5", "tap energy_01_slot", "tap energy_01_slot", "wait 0.5" );
-            Assert.Equal( 40, Count( "item01" ) );
+            Assert.Equal( 30, Count( "item01" ) );
             Assert.Equal( 10, ShooterData.Instance.GetEnergyInfo().count_limit );
             Assert.Equal( Color.gray, At( "energy_01_slot" ).GetComponent<UISprite>().color );
             Assert.Equal( "5/10", Text( "mainmenu_01_energy01count" ) );
@@ -283,6 +286,7 @@ namespace Shooter.Tests {
             Assert.Equal( 6, Count( "Skill_01" ) );
             Assert.Equal( 940, Count( "item02" ) );
             Assert.Equal( 3, Context.st_support_purchased );
+            Assert.Equal( 3, DailyChallengeManager.Instance.GetTodayChallenges()[5].progress );
 
             bool free = false;
             for ( int i = 0; i < 3 && !free; i++ ) {
@@ -300,11 +304,13 @@ namespace Shooter.Tests {
         }
 
         [Fact]
-        public void Ready_TriedWeaponOpensTheSaleAndANewUnlockIsAnnouncedOnce() {
+        public void Ready_TriedWeaponOpensTheSaleWhichClosesBackToReady_ANewUnlockIsAnnouncedOnce() {
             OpenReady( "MissionInfo_02" );
             Assert.Equal( "STATE_SPECIALSALE", UI.currentStateName );
             Assert.Equal( "SCAR", Text( "specialsale_01_name" ) );
             Assert.NotNull( GameObjectPool.Instance.FindComponent<SpecialSaleAdapter>( "SpecialSaleAdapter" ).item );
+            Do( "tap specialsale_01_back01", "wait 0.5" );
+            Assert.Equal( "STATE_READY", UI.currentStateName );
 
             Context.player_level = 5;
             OpenReady( "MissionInfo_04" );
@@ -399,6 +405,7 @@ namespace Shooter.Tests {
             Assert.Equal( "STATE_LEVEL", UI.currentStateName );
             Assert.Equal( "Desert", Text( "level_01_group" ) );
             Do( "tap level_01_back01", "wait 0.5" );
+            Assert.Equal( "STATE_MAIN", UI.currentStateName );
 
             UI.Next( "STATE_LEVEL", ShooterData.Instance.GetDataItem<MissionInfo>( "MissionInfo_06" ) );
             Do( "wait 0.5" );
@@ -450,6 +457,18 @@ namespace Shooter.Tests {
             Do( "tap reward_dialog_btn01", "wait 0.5", "tap slyder_video_btn", "wait 0.5" );
             Assert.Equal( "STATE_SLYDER", UI.currentStateName );
             Assert.Equal( 2, Count( "free_roll" ) );
+        }
+
+        [Fact]
+        public void VideoRewards_LimitsStartAgainWhenTheDayChanges() {
+            OpenMain();
+            Do( "tap mainmenu_01_energy01", "wait 0.5", "tap energy_video_btn", "wait 0.5", "tap reward_dialog_btn01", "wait 0.5" );
+            PlayerPrefs.SetString( ShooterVideoAds.KEY_VIDEO_DATE, DateTime.Now.Date.AddDays( -1 ).ToString() );
+            OpenMain();
+            Do( "tap mainmenu_01_energy01", "wait 0.5" );
+            Assert.Equal( "0/1", Text( "energy_video_btn_count" ) );
+            Do( "tap energy_video_btn", "wait 0.5" );
+            Assert.Equal( 15, Count( "item03" ) );
         }
 
         [Fact]

@@ -150,7 +150,8 @@ namespace Shooter.Tests {
             Scenes.Command( "tap pvp_01_btn03" );
             Assert.Equal( "STATE_NAME_INPUT", State );
             Assert.Matches( "^Player[0-9]{4}$", Text( "pvp_name_txt104" ) );
-            Assert.Equal( Text( "pvp_name_txt104" ), GameContext.Instance.player_name );
+            Assert.Equal( Text( "pvp_name_txt104" ), Text( "pvp_name_txt105" ) );
+            Assert.Equal( "Player", GameContext.Instance.player_name );
             GameObjectPool.Instance.FindComponent<UILabel>( "pvp_name_txt105" ).text = "Neo";
             Scenes.Command( "tap pvp_name_btn01" );
             Scenes.Command( "wait 1" );

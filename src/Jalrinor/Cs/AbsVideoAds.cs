@@ -1,3 +1,5 @@
+using System;
+using Jalrinor.Achievements;
 using UnityEngine;
 
 namespace Jalrinor.Cs {
@@ -6,6 +8,8 @@ namespace Jalrinor.Cs {
     /// in PlayerPrefs (GetMaxCount -1 means no limit). Reward() finishes the current video.
     /// </summary>
     public abstract class AbsVideoAds<T> where T : AbsVideoAds<T>, new() {
+        public const string KEY_VIDEO_DATE = "KEY_VIDEO_DATE";
+
         private static T instance;
 
         public static T Instance {
@@ -31,6 +35,12 @@ namespace Jalrinor.Cs {
         public abstract void ShowVideo( string id );
 
         public virtual int GetCurrentCount( string key ) {
+            // The counts start again when the day changes, as the daily challenges do.
+            DateTime today = AbsDailyBonusEvent.GetToday();
+            if ( ( today - DateTime.Parse( PlayerPrefs.GetString( KEY_VIDEO_DATE, AbsDailyBonusEvent.GetYestoday().ToString() ) ) ).TotalDays >= 0.99f ) {
+                PlayerPrefs.SetString( KEY_VIDEO_DATE, today.ToString() );
+                Reset();
+            }
             return PlayerPrefs.GetInt( "video_count_" + key, 0 );
         }
 

@@ -1,7 +1,6 @@
-using Jalrinor.Cs;
 
 namespace Jalrinor.Tasks {
-    // Takes the name in the named label as the player's name.
+    // Offers the name in the named label as the name input's text, which the player may type over.
     public class NameInputTask : AbsTask {
         private readonly string labelGoName;
 
@@ -10,7 +9,7 @@ namespace Jalrinor.Tasks {
         }
 
         public override void Execute() {
-            Singleton<GameContext>.Instance.player_name = GameObjectPool.Instance.FindComponent<UILabel>( labelGoName ).text;
+            GameObjectPool.Instance.FindComponent<UILabel>( "pvp_name_txt105" ).text = GameObjectPool.Instance.FindComponent<UILabel>( labelGoName ).text;
         }
     }
 }
