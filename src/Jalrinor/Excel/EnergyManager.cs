@@ -35,11 +35,11 @@ namespace Jalrinor.Excel {
         }
 
         /// <summary>
-        /// Sets energy to its limit and stops the timer.
+        /// Fills energy up to its limit and stops the timer.
         /// </summary>
         public void FillEnergy() {
             ItemInfo energy = ShooterData.Instance.GetEnergyInfo();
-            if ( energy.count != energy.count_limit ) {
+            if ( energy.count < energy.count_limit ) {
                 ShooterData.Instance.UpdateItemInfo( "Buy", energy, energy.count_limit - energy.count, true, true );
             }
             BgTimer.BgTimerItem timer = SingletonScript<BgTimer>.Instance.GetItem( SESSION );

@@ -318,7 +318,8 @@ namespace Jalrinor.Excel {
         /// <summary>
         /// Pays price_count × count of the price item and adds count of the item, then calls
         /// onBought; short of the price item nothing changes and a NotEnough ItemInfoEvent is
-        /// posted. A weapon's item makes the weapon owned.
+        /// posted. A weapon's item makes the weapon owned. Energy is bought as a fill, which the
+        /// buyer's onBought does (EnergyManager.FillEnergy), so none is added here.
         /// </summary>
         public void BuyItemInfo( ItemInfo item, int count, Action<ItemInfo> onBought ) {
             ItemInfo priceItem = GetItemInfo( item.price );
@@ -326,7 +327,9 @@ namespace Jalrinor.Excel {
                 EventManager.Instance.Post( new ItemInfoEvent( item, ItemInfoEvent.Type.NotEnough ) );
                 return;
             }
-            UpdateItemInfo( "Buy", item, count, true, true );
+            if ( item.ID != ID_ENERGY ) {
+                UpdateItemInfo( "Buy", item, count, true, true );
+            }
             WeaponInfo weapon = GetWeaponInfo( item.ID );
             if ( weapon != null ) {
                 weapon.isOwned = true;
