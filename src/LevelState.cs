@@ -74,7 +74,8 @@ public class LevelState : AbsShooterMainCoroutineUIState {
 	}
 	
 	/// <summary>
-	/// With no previous screen (reached back from Ready) level select goes back to the main menu.
+	/// With no previous screen (opened by the scene, or reached back from Ready) level select goes
+	/// back to the main menu.
 	/// </summary>
 	public override AbsUIState LastState {
 		get {

@@ -1,4 +1,3 @@
-
 namespace Jalrinor.Tasks {
     // Offers the name in the named label as the name input's text, which the player may type over.
     public class NameInputTask : AbsTask {
