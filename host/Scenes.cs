@@ -58,13 +58,19 @@ namespace Host {
             string arg = words.Length > 1 ? words[1].Trim() : "";
             switch ( words[0] ) {
             case "tap":
-                UIActionHandler.Instance.Tap( Find( arg ) );
-                break;
             case "press":
-                UIActionHandler.Instance.Press( Find( arg ), true );
-                break;
             case "release":
-                UIActionHandler.Instance.Press( Find( arg ), false );
+                // NGUI sends no event to an object that is not active.
+                GameObject go = Find( arg );
+                if ( !go.activeInHierarchy ) {
+                    Console.WriteLine( "refused: " + arg + " is not active" );
+                    return;
+                }
+                if ( words[0] == "tap" ) {
+                    UIActionHandler.Instance.Tap( go );
+                } else {
+                    UIActionHandler.Instance.Press( go, words[0] == "press" );
+                }
                 break;
             case "back":
                 ShooterUIManager.Instance.Back();

@@ -256,8 +256,7 @@ public class AICampCommander : CampCommander
                 }
                 spawnTime = Time.time;
             }
-            var combatant = NewCombatant(aiInfo);
-            PostSpawn(aiInfo, combatant != null ? combatant.gameObject : null);
+            AddCombatant(NewCombatant(aiInfo));
             yield return null;
         }
     }

@@ -461,9 +461,7 @@ public abstract class AbsSoldierController : AbsCombatantController
                 this.combatantAnimation.CrossFade(GetDieAnim());
             });
         yield return new WaitForSeconds(5);
-        // A soldier placed in the scene (the teammate) has no pool to go back to.
-        if (recycleItem != null)
-            recycleItem.Release();
+        recycleItem.Release();
     }
     /// <summary>
     /// Maps the current clip to a death clip facing the same way, so a soldier dies from the pose

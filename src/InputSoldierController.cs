@@ -881,9 +881,6 @@ public class InputSoldierController : AbsSoldierController, IInputController
         running = false;
         navMeshAgent.enabled = false;
         behaviorTree.started = false;
-        // The dead player's guns go, as a dead soldier's do.
-        while (weapons.Count > 0)
-            RemoveWeapon(weapons[0]);
         yield return SKIP;
     }
     #endregion

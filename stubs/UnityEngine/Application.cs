@@ -5,7 +5,7 @@ namespace UnityEngine {
     public static class Application {
         public static string loadedLevelName { get; internal set; } = "";
 
-        // Loads the named scene at the end of the current frame (at once outside a frame).
+        // Loads the named scene at the end of the current frame (before the next one outside a frame).
         public static void LoadLevel( string name ) {
             Engine.LoadLevel( name );
         }

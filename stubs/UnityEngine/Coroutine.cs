@@ -1,4 +1,5 @@
 // Stand-in for Unity's Coroutine: a running IEnumerator of a MonoBehaviour; nested IEnumerators run to their end before it resumes.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -42,9 +43,10 @@ namespace UnityEngine {
                 bool more;
                 try {
                     more = top.MoveNext();
-                } catch {
+                } catch ( Exception e ) {
                     done = true;
-                    throw;
+                    Debug.LogException( e );
+                    return;
                 }
                 if ( !more ) {
                     stack.Pop();

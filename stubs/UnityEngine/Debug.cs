@@ -11,6 +11,10 @@ namespace UnityEngine {
             Write( "Error: ", message );
         }
 
+        public static void LogException( Exception exception ) {
+            Write( "", exception );
+        }
+
         static void Write( string prefix, object message ) {
             Console.Error.WriteLine( "[Unity] " + prefix + ( message == null ? "Null" : message.ToString() ) );
         }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine {
     public static class Engine {
@@ -27,10 +26,13 @@ namespace UnityEngine {
         // Set by Application.Quit().
         public static bool quit;
 
-        // One frame: clocks, Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, a requested level load.
+        // One frame: a level load requested outside a frame, clocks, Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, a requested level load.
         public static void Step( float dt ) {
             if ( stepping ) {
                 throw new InvalidOperationException( "Engine.Step called from inside a frame." );
+            }
+            if ( pendingLevel != null ) {
+                DoLoadLevel( pendingLevel );
             }
             stepping = true;
             try {
@@ -330,8 +332,8 @@ namespace UnityEngine {
             try {
                 return m.Invoke( target, args );
             } catch ( TargetInvocationException e ) {
-                ExceptionDispatchInfo.Capture( e.InnerException ).Throw();
-                throw;
+                Debug.LogException( e.InnerException );
+                return null;
             }
         }
 
@@ -467,11 +469,7 @@ namespace UnityEngine {
         // Levels ----------------------------------------------------------------
 
         internal static void LoadLevel( string name ) {
-            if ( stepping ) {
-                pendingLevel = name;
-            } else {
-                DoLoadLevel( name );
-            }
+            pendingLevel = name;
         }
 
         // Destroys the scene (OnDisable/OnDestroy), then builds the named scene.

@@ -156,8 +156,8 @@ namespace UnityEngine {
             for ( Type t = original.GetType(); t != null && t != stopType && t != typeof( object ); t = t.BaseType ) {
                 foreach ( FieldInfo f in t.GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) ) {
                     object value = f.GetValue( original );
-                    // A value Unity does not serialize (dictionary, delegate, plain object) keeps the clone's own initializer value.
-                    if ( IsShared( value, map ) && f.GetValue( copy ) != null ) {
+                    // A value Unity does not serialize (dictionary, delegate, plain object, a System.Object field) keeps the clone's own initializer value.
+                    if ( IsShared( value, map ) || f.FieldType == typeof( object ) ) {
                         continue;
                     }
                     f.SetValue( copy, Remap( value, map ) );

@@ -211,7 +211,6 @@ namespace Shooter.Tests {
             Scenes.Command( "wait 1.1" );
             Assert.Equal( "STATE_LOSE", ShooterUIManager.Instance.currentStateName );
             Assert.False( Player.enabled );
-            Assert.Empty( Player.weapons );
         }
 
         [Fact]

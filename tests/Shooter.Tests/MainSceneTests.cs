@@ -258,5 +258,45 @@ namespace Shooter.Tests {
             Do( "back" );
             Assert.Equal( "STATE_GOLD", UI.currentStateName );
         }
+
+        // Issue 11: a cloned row gets no click listener from the template row.
+        [Fact]
+        public void DailyReward_ALockedDayRowClaimsNothing() {
+            OpenMain();
+            int coins = ShooterData.Instance.GetItemInfo( "item02" ).count;
+            Do( "tap mainmenu_01_daily01", "wait 0.5", "tap dailyreward_01_day2/dailyreward_01_btn01" );
+            Assert.Equal( coins, ShooterData.Instance.GetItemInfo( "item02" ).count );
+        }
+
+        // Issue 11: the scene's teammate has no pool to go back to; the error is logged and the mission runs on.
+        [Fact]
+        public void ExceptionInACoroutine_IsLoggedAndTheFramesGoOn() {
+            GameContext.Instance.player_hp = 100000;
+            Scenes.Open( "ShooterPlaying", "MissionInfo_02" );
+            TeammateSoldierController mate = Scenes.Find( "teammate" ).GetComponent<TeammateSoldierController>();
+            new IntOperator( ValueDict.CURRENT_HP, -mate.characterInfo.currentHp, global::ValueType.Value, new object[0] ).Operate( mate );
+            float clock = GameManager.Instance.gameTimer.CurrentTime;
+            Do( "wait 6" );
+            Assert.InRange( GameManager.Instance.gameTimer.CurrentTime, clock - 6.5f, clock - 5.5f );
+        }
+
+        // Issue 11: NGUI sends nothing to a hidden button.
+        [Fact]
+        public void Tap_OnAHiddenButtonIsRefused() {
+            OpenMain();
+            Do( "tap energy_01_back01" );
+            Assert.Equal( "STATE_MAIN", UI.currentStateName );
+        }
+
+        // Issue 11: the mission loads after every handler of the tap ran.
+        [Fact]
+        public void ReadyStart_AsksItsAdSlotThenLoadsTheMission() {
+            OpenMain();
+            Do( "tap mainmenu_01_mission01", "wait 0.5", "tap level_01_mission", "wait 0.5" );
+            Adunion4Unity.Instance.requests.Clear();
+            Do( "tap ready_01_start01" );
+            Assert.Equal( "ShooterPlaying", Application.loadedLevelName );
+            Assert.Equal( new[] { "fullscreen:26" }, Adunion4Unity.Instance.requests );
+        }
     }
 }

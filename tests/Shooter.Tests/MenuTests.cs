@@ -407,7 +407,8 @@ namespace Shooter.Tests {
 
             MissionInfo fourth = ShooterData.Instance.GetDataItem<MissionInfo>( "MissionInfo_04" );
             fourth.is_locked = false;
-            Do( "tap mainmenu_01_mission01", "wait 0.5" );
+            UI.Next( "STATE_LEVEL" );
+            Do( "wait 0.5" );
             Assert.Equal( "Desert", Text( "level_01_group" ) );
             Do( "tap level_01_mission1" );
             Assert.Equal( "STATE_LEVEL", UI.currentStateName );
