@@ -12,7 +12,10 @@ namespace Host {
             Go( "_UI", typeof( ShooterUIManager ), typeof( UIActionHandler ), typeof( MainUIHandler ), typeof( MainUIStateChanger ),
                 typeof( EnergyManager ), typeof( WeaponAssembler ), typeof( BgTimer ), typeof( UIGuider ) );
             Add<UIToaster>( "_UI/toast" ).label = Label( "_UI/toast/toast_label" );
-            Go( "player" );
+            WeaponPrefabs();
+            PlayerWeaponLoader loader = Add<PlayerWeaponLoader>( "player" );
+            loader.hand = Go( "player/" + SPINE1 + "/Bip001 R Hand" ).transform;
+            loader.back = Go( "player/Bip001/weapon_back" ).transform;
 
             string main = "_UI/mainmenu_01panel/";
             Panel( "_UI/mainmenu_01panel" );

@@ -41,6 +41,7 @@ namespace Host {
 
             Panel( "_UI/weapon_01panel" );
             Button( "_UI/weapon_01panel/weapon_01_back01", UIAction.Back );
+            Button( "_UI/weapon_01panel/weapon_01_btn01", UIAction.Call, "ShowAd" );
             WeaponGoList goList = Add<WeaponGoList>( "_UI" );
             goList.icon = Add<UISprite>( "_UI/weapon_01panel/weapon_01_icon" );
             goList.weaponName = Label( "_UI/weapon_01panel/weapon_01_name" );
@@ -104,6 +105,7 @@ namespace Host {
             string level = "_UI/level_01panel/";
             Panel( "_UI/level_01panel" );
             Button( level + "level_01_back01", UIAction.Back );
+            Button( level + "level_01_btn01", UIAction.Call, "ShowAd" );
             row = level + "level_01_missions/level_01_mission/";
             MissionGroupAdapter groups = Add<MissionGroupAdapter>( "_UI" );
             groups.template = Go( row.TrimEnd( '/' ), typeof( NGUIClick ) );
@@ -134,6 +136,7 @@ namespace Host {
             string shop = "_UI/special_01panel/";
             Panel( "_UI/special_01panel" );
             Button( shop + "special_01_back01", UIAction.Back );
+            Button( shop + "special_01_btn01", UIAction.Call, "ShowAd" );
             string[] tabs = { "shop", "chest", "assualt", "sniper" };
             ShopState.ShopTab[] tabOf = { ShopState.ShopTab.Packages, ShopState.ShopTab.Chests, ShopState.ShopTab.Assaults, ShopState.ShopTab.Snipers };
             for ( int i = 0; i < tabs.Length; i++ ) {
@@ -205,6 +208,8 @@ namespace Host {
             string ready = "_UI/ready_01panel/";
             Panel( "_UI/ready_01panel" );
             Button( ready + "ready_01_back01", UIAction.Back );
+            Button( ready + "ready_01_btn01", UIAction.Call, "ShowAd" );
+            Button( ready + "missioninfo_01_btn201", UIAction.Call, "ShowAd" );
             Button( ready + "ready_01_start01", UIAction.Call, "ShowAd" ).AddComponent<NGUIClick>().onClick += ( go, obj ) => TaskManager.Instance.Submit( new UIStartMission() );
             Label( ready + "ready_01_time01" ).enabled = false;
             Add<UISprite>( ready + "ready_01_warning02" ).enabled = false;

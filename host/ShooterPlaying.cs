@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Jalrinor.Cs;
 using Jalrinor.GUI;
 using Jalrinor.Shooter.Skills;
@@ -28,7 +30,8 @@ namespace Host {
         // (nothing behind them: the last plain collider a ray passes through takes the hit), a crate
         // to the left, the commanders and the HUD.
         static void ShooterPlaying() {
-            Add<ShooterUIManager>( "_UI" );
+            // The back key is on from the start: back from play opens the pause screen.
+            Add<ShooterUIManager>( "_UI" ).canBack = true;
             Add<UIActionHandler>( "_UI" );
             Add<PlayingUIHandler>( "_UI" );
             Hud();
@@ -75,7 +78,7 @@ namespace Host {
             if ( ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" ).missionInfo.mission_scene == "ShooterMission02" ) {
                 GameObject mate = Soldier( "teammate", "Player", typeof( TeammateSoldierController ) );
                 mate.transform.position = new Vector3( 6, 0, -6 );
-                mate.AddComponent<DummyLookAt>();
+                mate.AddComponent<DummyLookAt>().enabled = false;
                 mate.AddComponent<LookAt>();
                 AbsWeapon gun = ( (GameObject)UnityEngine.Object.Instantiate( Resources.Load( "Prefabs/Weapon/WP_submachine_01" ) ) ).GetComponent<AbsWeapon>();
                 gun.SetWeaponInfo( Jalrinor.Excel.ShooterData.Instance.GetWeaponInfo( "Weapon_01" ) );
@@ -104,6 +107,10 @@ namespace Host {
                 Button( "_UI/war_01panel/" + name );
             }
             Add<UIProgressBar>( "_UI/war_01panel/war_01_reload_bar01" );
+            // Shown on demand.
+            foreach ( string name in new string[] { "war_01_boss01", "war_01_warning101", "war_01_warning102", "war_01_reload_bar01" } ) {
+                Go( "_UI/war_01panel/" + name ).SetActiveRecursively( false );
+            }
             Label( "_UI/war_01panel/war_01_combo_01" );
             foreach ( string name in new string[] { "player_info_01panel", "enemy_info_01panel", "enemy_info_02panel" } ) {
                 Add<UIAnchor>( "_UI/" + name );
@@ -132,12 +139,7 @@ namespace Host {
             box.center = new Vector3( 0, 0.9f, 0 );
             box.size = new Vector3( 1, 1.8f, 1 );
             Engine.RegisterPrefab( "Prefabs/Item/oil_01", drum );
-            for ( int i = 0; i <= 4; i++ ) {
-                Engine.RegisterPrefab( "Prefabs/Weapon/WP_submachine_0" + i, Weapon( "WP_submachine_0" + i, typeof( SubmachineGun ) ) );
-            }
-            for ( int i = 0; i <= 2; i++ ) {
-                Engine.RegisterPrefab( "Prefabs/Weapon/WP_sniper_0" + i, Weapon( "WP_sniper_0" + i, typeof( SniperGun ) ) );
-            }
+            WeaponPrefabs();
             Engine.RegisterPrefab( "Prefabs/Weapon/WP_gatling_01", Weapon( "WP_gatling_01", typeof( PlayerGatlinGun ) ) );
             GameObject rpg = Weapon( "WP_RPG_01", typeof( Rpg ) );
             rpg.GetComponent<Rpg>().missile = Go( "WP_RPG_01/missile" );
@@ -153,6 +155,16 @@ namespace Host {
             }
             foreach ( string name in Enum.GetNames( typeof( Jalrinor.Effect.EffectsManager.EffectType ) ) ) {
                 Engine.RegisterPrefab( "Effects/" + name, new GameObject( name ) );
+            }
+        }
+
+        // The guns' prefabs, which the menus' player model shows too.
+        static void WeaponPrefabs() {
+            for ( int i = 0; i <= 4; i++ ) {
+                Engine.RegisterPrefab( "Prefabs/Weapon/WP_submachine_0" + i, Weapon( "WP_submachine_0" + i, typeof( SubmachineGun ) ) );
+            }
+            for ( int i = 0; i <= 2; i++ ) {
+                Engine.RegisterPrefab( "Prefabs/Weapon/WP_sniper_0" + i, Weapon( "WP_sniper_0" + i, typeof( SniperGun ) ) );
             }
         }
 
@@ -183,6 +195,22 @@ namespace Host {
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.center = new Vector3( 0, 1, 0 );
             box.size = new Vector3( 0.8f, 2, 0.8f );
+            // The precise-hit parts on the soldier (the aim reads the AbsItem of the hit's object): a
+            // placeholder body skinned to the root and its texture map's regions.
+            SkinnedMeshRenderer skin = go.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = BodyMesh();
+            skin.bones = new Transform[] { go.transform };
+            TextureMap map = go.AddComponent<TextureMap>();
+            map.mapTexture = new Texture2D( 2, 1 );
+            map.mapTexture.SetPixel( 0, 0, Color.green );
+            map.mapTexture.SetPixel( 1, 0, Color.red );
+            typeof( TextureMap ).GetField( "regions", BindingFlags.NonPublic | BindingFlags.Instance ).SetValue( map, new List<TextureMap.Reigon> {
+                new TextureMap.Reigon { nameTag = "body", ColorTag = Color.green },
+                new TextureMap.Reigon { nameTag = "head", ColorTag = Color.red }
+            } );
+            SmcHandler smc = go.AddComponent<SmcHandler>();
+            smc.skinnedMeshColliders = new List<SkinnedMeshCollider> { go.AddComponent<SkinnedMeshCollider>() };
+            smc.staticMeshColliders = new List<StaticMeshCollider>();
             Animation animation = go.AddComponent<Animation>();
             foreach ( string clip in Clips ) {
                 bool once = clip.StartsWith( "special" ) || clip.Contains( "2" );
@@ -196,9 +224,38 @@ namespace Host {
             AISoldierController ai = soldier as AISoldierController;
             if ( ai != null ) {
                 ai.dummyLookAt = go.AddComponent<DummyLookAt>();
+                ai.dummyLookAt.enabled = false;
                 ai.lookAt = go.AddComponent<LookAt>();
             }
             return go;
+        }
+
+        // A body box and a head box on it, faces wound clockwise seen from outside; the body's uv
+        // reads the map's left texel, the head's the right one.
+        static Mesh BodyMesh() {
+            int[] faces = { 0, 3, 1, 0, 2, 3, 4, 5, 7, 4, 7, 6, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7 };
+            float[,] boxes = { { 0.4f, 0, 1.6f, 0.25f }, { 0.2f, 1.6f, 2, 0.75f } };
+            Vector3[] vertices = new Vector3[16];
+            Vector2[] uv = new Vector2[16];
+            int[] triangles = new int[72];
+            BoneWeight[] weights = new BoneWeight[16];
+            for ( int i = 0; i < 16; i++ ) {
+                int b = i / 8;
+                float half = boxes[b, 0];
+                vertices[i] = new Vector3( ( i & 1 ) == 0 ? -half : half, ( i & 2 ) == 0 ? boxes[b, 1] : boxes[b, 2], ( i & 4 ) == 0 ? -half : half );
+                uv[i] = new Vector2( boxes[b, 3], 0 );
+                weights[i].weight0 = 1;
+            }
+            for ( int i = 0; i < 72; i++ ) {
+                triangles[i] = faces[i % 36] + i / 36 * 8;
+            }
+            Mesh mesh = new Mesh();
+            mesh.vertices = vertices;
+            mesh.uv = uv;
+            mesh.triangles = triangles;
+            mesh.boneWeights = weights;
+            mesh.bindposes = new Matrix4x4[] { Matrix4x4.identity };
+            return mesh;
         }
 
         static GameObject Weapon( string name, Type gun ) {
