@@ -283,8 +283,9 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
             if (trigger != null) {
                 switch (trigger.actionName) {
                     // Disappear and Disappear_failed behave the same apart from the event name
-                    // they publish. Leaving the cover before release frees it for other soldiers,
-                    // and the soldier goes back to the pool without playing a death.
+                    // they publish and the state their commander is told of (it drops the soldier).
+                    // Leaving the cover before release frees it for other soldiers, and the
+                    // soldier goes back to the pool without playing a death.
                     case "Disappear":
                         trigger.triggered = true;
                         Singleton<GameContext>.Instance.SetKv<string>("tmp_event_trigger", trigger.actionName);
@@ -292,6 +293,9 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
                         if (null != CurrentBlindage) {
                             CurrentBlindage.OnLeave(this);
                             CurrentBlindage = null;
+                        }
+                        if (onItemEvent != null) {
+                            onItemEvent.Invoke(this, CombatantStateType.Disappear);
                         }
                         recycleItem.Release();
                         break;
@@ -302,6 +306,9 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
                         if (null != CurrentBlindage) {
                             CurrentBlindage.OnLeave(this);
                             CurrentBlindage = null;
+                        }
+                        if (onItemEvent != null) {
+                            onItemEvent.Invoke(this, CombatantStateType.DisappearFailed);
                         }
                         recycleItem.Release();
                         break;

@@ -167,8 +167,6 @@ public abstract class AbsCombatantController : AbsItemController<CombatantStateT
         switchMessage.Case( MessageType.Aimed, () => {
             messageTickers.Trigger( MessageType.Aimed );
             return source is AbsItem && ( (AbsItem)source ).camp != camp && CurrentEnum != CombatantStateType.Die;
-        } ).Case( MessageType.IsShow, () => {
-            return CurrentEnum != CombatantStateType.Crouch;
         } );
         base.Handle( source, switchMessage, messages );
     }

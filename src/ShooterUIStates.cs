@@ -1002,8 +1002,8 @@ public class PauseState : AbsShooterCoroutineUIState{
 	public override IEnumerator Usurp (AbsUIState state, params object[] messages)
 	{
 		GameObjectPool.Instance.Find("pause_01panel").SetActiveRecursively(true);
-		// The game's own ticker time scale is set to 0 rather than Unity's Time.timeScale, so UI
-		// and tweens keep running while gameplay stops.
+		// The ticker's time scale is Unity's: gameplay stops while the UI, its tweens and its
+		// delays keep running on real time.
 		SingletonScript<ShooterGameTricker>.Instance.timeScale = 0;
 		
 		PlayingSceneParam param = ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying");

@@ -334,6 +334,8 @@ namespace Shooter.Tests {
         public void EnemySkillsKeepTheCampsCooldowns() {
             OpenTough( "MissionInfo_03" );
             AISoldierController boss = Enemy( "AI_03_01" );
+            // The TNT runner dies before its blast loses the mission.
+            new IntOperator( ValueDict.CURRENT_HP, -1000, ValueType.Value, new object[] { Player } ).Operate( Enemy( "AI_03_02" ) );
             Dictionary<string, List<float>> used = new Dictionary<string, List<float>>();
             object last = null;
             for ( int i = 0; i < 1500; i++ ) {
@@ -383,6 +385,38 @@ namespace Shooter.Tests {
             Scenes.Command( "wait 14" );
             Assert.Equal( "TNT", GameContext.Instance.GetKv<string>( "tmp_event_trigger" ) );
             Assert.True( CameraAction.Instance.shakeValue > 0 );
+        }
+
+        [Fact]
+        public void AUnitThatDisappearsLeavesItsCommandersListSoKillingTheRestWins() {
+            OpenTough( "MissionInfo_03" );
+            AISoldierController idler = Enemy( "AI_03_04" );
+            AICampCommander camp = Resources.FindObjectsOfTypeAll<AICampCommander>()[0];
+            Until( () => !idler.gameObject.activeSelf, 10 );
+            Assert.DoesNotContain<AbsCombatantController>( idler, camp.combatants );
+            foreach ( AbsCombatantController unit in camp.combatants.ToArray() ) {
+                new IntOperator( ValueDict.CURRENT_HP, -100000, ValueType.Value, new object[] { Player } ).Operate( unit );
+            }
+            Until( () => GameContext.Instance.og_win, 5 );
+        }
+
+        [Fact]
+        public void BulletsHitTheCarrier() {
+            OpenTough( "MissionInfo_03" );
+            Until( () => GameObjectPool.Instance.Find( "AI_03_05" ) != null, 5 );
+            AICarrierController truck = Scenes.Find( "AI_03_05" ).GetComponent<AICarrierController>();
+            Assert.Equal( CombatantStateType.Crouch, truck.CurrentEnum );
+            int hp = truck.characterInfo.currentHp;
+            GameManager.Instance.Attack( truck.gameObject, Player.gameObject, new ShooterGameObjectHit( truck.gameObject ) );
+            Assert.True( truck.characterInfo.currentHp < hp );
+        }
+
+        // MissionInfo_03's lose_trigger is the TNT runner's blast.
+        [Fact]
+        public void AMissionIsLostWhenItsLoseEventIsPublished() {
+            OpenTough( "MissionInfo_03" );
+            Until( () => GameContext.Instance.GetKv<string>( "tmp_event_trigger" ) == "TNT", 25 );
+            Assert.Equal( "STATE_LOSE", ShooterUIManager.Instance.currentStateName );
         }
 
         [Fact]
@@ -458,6 +492,8 @@ namespace Shooter.Tests {
             Scenes.Command( "wait 1" );
             Scenes.Command( "tap pvp_enemyfire1Button" );
             var rival = ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" ).enemyInfo;
+            // A copy after the first is kept on a 50% roll, which this seed passes for the second.
+            UnityEngine.Random.seed = 1;
             Scenes.Open( "ShooterPlaying", null );
             Scenes.Command( "wait 3" );
             AISoldierController first = Enemy( "AI_Pvp_01" );
@@ -465,10 +501,7 @@ namespace Shooter.Tests {
             Assert.Equal( rival.Level, first.characterInfo.level );
             Assert.Equal( new string[] { rival.Weapon1, rival.Weapon2 }, first.weapons.ConvertAll( w => w.weaponInfo.ID ).ToArray() );
             Assert.Equal( ShooterData.Instance.SelectAll<Levelup>()[rival.Level - 1].hp, first.characterInfo.hp );
-            GameObject second = GameObjectPool.Instance.Find( "AI_Pvp_02" );
-            if ( second != null ) {
-                Assert.Equal( first.characterInfo.hp / 4, second.GetComponent<AISoldierController>().characterInfo.hp );
-            }
+            Assert.Equal( first.characterInfo.hp / 4, Enemy( "AI_Pvp_02" ).characterInfo.hp );
         }
 
         [Fact]

@@ -180,6 +180,40 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void Pause_StopsTheFightAndTheDragTillResume() {
+            Open( "MissionInfo_01" );
+            Scenes.Command( "press war_01_fire_01" );
+            Scenes.Command( "wait 2" );
+            Scenes.Command( "tap war_01_pause_01" );
+            int shots = GameContext.Instance.og_shot_count;
+            Vector3 view = CameraAction.Instance.euler;
+            Scenes.Command( "drag 100 0" );
+            Scenes.Command( "wait 2" );
+            Assert.Equal( shots, GameContext.Instance.og_shot_count );
+            Assert.Equal( view, CameraAction.Instance.euler );
+            Scenes.Command( "tap pause_01_btn01" );
+            Scenes.Command( "wait 1" );
+            Assert.True( GameContext.Instance.og_shot_count > shots );
+        }
+
+        [Fact]
+        public void Buttons_RetryCountsTheGameAndItsGainsFromZero() {
+            Open( "MissionInfo_01" );
+            GameContext context = GameContext.Instance;
+            context.SetKv( "og_enemy_killed", 2 );
+            context.og_shot_count = 28;
+            context.player_exp_tmp = 100;
+            context.player_money_tmp = 200;
+            Scenes.Command( "tap war_01_pause_01" );
+            Scenes.Command( "tap pause_01_btn02" );
+            Assert.Equal( "STATE_PLAYING", State );
+            Assert.Equal( 0, context.GetKv<int>( "og_enemy_killed" ) );
+            Assert.Equal( 0, context.og_shot_count );
+            Assert.Equal( 0, context.player_exp_tmp );
+            Assert.Equal( 0, context.player_money_tmp );
+        }
+
+        [Fact]
         public void Pause_OnALowSystemLevelTheMusicStaysOffAfterResume() {
             Open( "MissionInfo_01" );
             ShooterSoundManager.Instance.PlayMusic( "m_startmenu2" );

@@ -10,7 +10,7 @@ namespace Jalrinor.Cs {
         public float idleFieldOfView = 60f;
         public float aimFieldOfView = 40f;
         public float sniperFieldOfView = 15f;
-        // Degrees turned per unit of Rotate offset.
+        // Degrees turned per unit of Rotate offset at the default sensitivity (setting_controll 0.5).
         public float rotateSpeed = 90f;
         public float shakeTime = 0.3f;
 
@@ -74,7 +74,7 @@ namespace Jalrinor.Cs {
         }
 
         public void Rotate( Vector3 offset, float t ) {
-            euler = Clamp( euler + offset * rotateSpeed * t );
+            euler = Clamp( euler + offset * rotateSpeed * t * GameContext.Instance.setting_controll / 0.5f );
             Apply();
         }
 

@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Jalrinor.Cs {
     /// <summary>
     /// The mission's referee: takes the mission from the scene param, runs its clock (the loss
-    /// when it runs out), delivers messages between items, resolves shots and posts game over.
+    /// when it runs out) and its win and lose events, delivers messages between items, resolves
+    /// shots and posts game over.
     /// </summary>
     public class GameManager : SingletonScript<GameManager> {
         public class GameTimer {
@@ -28,14 +29,42 @@ namespace Jalrinor.Cs {
         }
 
         public float DeltaTimeGame {
-            get { return Time.deltaTime * SingletonScript<ShooterGameTricker>.Instance.timeScale; }
+            get { return Time.deltaTime; }
         }
 
         public void Awake() {
             playingSceneParam = ShooterSceneParam.GetSceneParam<PlayingSceneParam>( "ShooterPlaying" );
             if ( playingSceneParam != null && playingSceneParam.missionInfo != null ) {
                 gameTimer = new GameTimer { CurrentTime = playingSceneParam.missionInfo.time };
-                GameContext.Instance.tmp_current_mission = playingSceneParam.missionInfo.ID;
+                GameContext context = GameContext.Instance;
+                context.tmp_current_mission = playingSceneParam.missionInfo.ID;
+                // One game's values and gains start from zero.
+                context.og_win = false;
+                context.og_assault_used = false;
+                context.og_sniper_used = false;
+                context.og_shot_count = 0;
+                context.og_grenade_used = 0;
+                context.og_bomber_used = 0;
+                context.SetKv( "og_enemy_killed", 0 );
+                context.player_exp_tmp = 0;
+                context.player_money_tmp = 0;
+                context.RegisterKvListener<string>( "tmp_event_trigger", OnEventTrigger );
+            }
+        }
+
+        public void OnDestroy() {
+            GameContext.Instance.UnregisterKvListener<string>( "tmp_event_trigger", OnEventTrigger );
+        }
+
+        // A mission whose win_trigger or lose_trigger names the published event is won or lost.
+        private void OnEventTrigger( string key, string oldValue, string value, object[] messages ) {
+            if ( string.IsNullOrEmpty( value ) ) {
+                return;
+            }
+            if ( value == playingSceneParam.missionInfo.win_trigger ) {
+                Post( GameEvent.GameEventType.GameOver, "STATE_WIN" );
+            } else if ( value == playingSceneParam.missionInfo.lose_trigger ) {
+                Post( GameEvent.GameEventType.GameOver, "STATE_LOSE" );
             }
         }
 
@@ -61,7 +90,7 @@ namespace Jalrinor.Cs {
         }
 
         // The hit item (or the item above the hit bone) is told Hitted; a combatant of another camp
-        // loses the attacker's ATK from CURRENT_HP; then it is told Damaged. A combatant down behind
+        // loses the attacker's ATK from CURRENT_HP; then it is told Damaged. The player down behind
         // its cover (IsShow false) is not hit.
         public void Attack( GameObject target, GameObject attacker, AbsShooterHit hit ) {
             AbsItem item = null;
@@ -69,7 +98,7 @@ namespace Jalrinor.Cs {
                 item = t.GetComponent<AbsItem>();
             }
             AbsItem source = attacker.GetComponent<AbsItem>();
-            if ( item == null || source == null || item == source || item is AbsCombatantController && !item.Handle<bool>( source, MessageType.IsShow ) ) {
+            if ( item == null || source == null || item == source || item is InputSoldierController && !item.Handle<bool>( source, MessageType.IsShow ) ) {
                 return;
             }
             item.Handle( source, MessageType.Hitted, source, hit );

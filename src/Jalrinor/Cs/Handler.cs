@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Jalrinor.Cs {
     /// <summary>
-    /// Runs actions after a delay in game time.
+    /// Runs actions after a delay in real time, so they run on while the game is paused.
     /// </summary>
     public class Handler : SingletonScript<Handler> {
         public class Message {
@@ -15,7 +15,10 @@ namespace Jalrinor.Cs {
         }
 
         private IEnumerator Delay( Action<Handler.Message> action, float seconds ) {
-            yield return new WaitForSeconds( seconds );
+            float end = Time.realtimeSinceStartup + seconds;
+            do {
+                yield return null;
+            } while ( Time.realtimeSinceStartup < end );
             action( new Message() );
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Jalrinor.Cs {
     /// <summary>
     /// Shared tuning values. Setting startShake shakes the camera by shakeScale on the next frame;
-    /// timeScale is the game's own tick scale (0 while paused).
+    /// timeScale is Unity's time scale (0 while paused).
     /// </summary>
     public class ShooterGameTricker : SingletonScript<ShooterGameTricker> {
         public float shakeScale = 0.03f;
@@ -12,7 +12,11 @@ namespace Jalrinor.Cs {
         public float sniperOutTime = 0.5f;
         public float changeLegTime = 0.3f;
         public float changeLegRotateTime = 0.2f;
-        public float timeScale = 1f;
+
+        public float timeScale {
+            get { return Time.timeScale; }
+            set { Time.timeScale = value; }
+        }
 
         public void Update() {
             if ( startShake ) {
