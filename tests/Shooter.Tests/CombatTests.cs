@@ -334,8 +334,8 @@ namespace Shooter.Tests {
         public void EnemySkillsKeepTheCampsCooldowns() {
             OpenTough( "MissionInfo_03" );
             AISoldierController boss = Enemy( "AI_03_01" );
-            // The TNT runner dies before its blast loses the mission.
-            new IntOperator( ValueDict.CURRENT_HP, -1000, ValueType.Value, new object[] { Player } ).Operate( Enemy( "AI_03_02" ) );
+            // The TNT runner's blast does not end this watch.
+            GameManager.Instance.playingSceneParam.missionInfo.lose_trigger = "";
             Dictionary<string, List<float>> used = new Dictionary<string, List<float>>();
             object last = null;
             for ( int i = 0; i < 1500; i++ ) {
