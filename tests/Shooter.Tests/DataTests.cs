@@ -209,9 +209,9 @@ namespace Shooter.Tests {
 
         [Fact]
         public void Missions_EndsOfTheListStarsLatestGroupAndDownloads() {
-            Assert.Equal( "MissionInfo_05", Data.GetLastMissionInfo( "MissionInfo_06" ).ID );
-            Assert.Null( Data.GetLastMissionInfo( "MissionInfo_01" ) ?? Data.GetNextMissionInfo( "MissionInfo_06" )
-                ?? Data.GetNextMissionInfo( "MissionInfo_99" ) ?? Data.GetLastMissionInfo( "MissionInfo_99" ) );
+            Assert.Equal( "MissionInfo_05 MissionInfo_01 MissionInfo_01", Data.GetLastMissionInfo( "MissionInfo_06" ).ID + " "
+                + Data.GetLastMissionInfo( "MissionInfo_01" ).ID + " " + Data.GetLastMissionInfo( "MissionInfo_Pvp" ).ID );
+            Assert.Null( Data.GetNextMissionInfo( "MissionInfo_06" ) ?? Data.GetNextMissionInfo( "MissionInfo_99" ) );
             Assert.Equal( 1, Data.GetLatestMissionGroup() );
             var m4 = Mission( "04" );
             m4.is_locked = false;

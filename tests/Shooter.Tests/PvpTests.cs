@@ -239,6 +239,20 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void QuitFight_ReadyComesBackWhole_StartAsksForEnergy() {
+            Enter();
+            Scenes.Command( "tap pvp_enemyfire1Button" );
+            Scenes.Command( "tap ready_01_start01" );
+            Scenes.Command( "wait 2.5" );
+            Scenes.Command( "tap war_01_pause_01" );
+            Scenes.Command( "tap pause_01_btn03" );
+            Scenes.Command( "wait 1" );
+            Assert.Equal( "STATE_READY", State );
+            Scenes.Command( "tap ready_01_start01" );
+            Assert.Equal( "STATE_ENERGY", State );
+        }
+
+        [Fact]
         public void WonFight_ServerCreditsThePlayerAndThePanelShowsIt() {
             Fight( "STATE_PVP_WIN", "pvpwin_01_btn01" );
             Assert.Equal( "20", Text( "pvp_honor" ) );

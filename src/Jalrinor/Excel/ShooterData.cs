@@ -181,10 +181,11 @@ namespace Jalrinor.Excel {
             return group;
         }
 
+        // The mission before this one in the table; the first mission where none stands before it.
         public MissionInfo GetLastMissionInfo( string missionId ) {
             List<MissionInfo> missions = SelectAll<MissionInfo>();
             int index = missions.FindIndex( m => m.ID == missionId );
-            return index > 0 ? missions[index - 1] : null;
+            return index > 0 ? missions[index - 1] : missions[0];
         }
 
         public MissionInfo GetNextMissionInfo( string missionId ) {
