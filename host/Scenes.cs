@@ -60,10 +60,15 @@ namespace Host {
             case "tap":
             case "press":
             case "release":
-                // NGUI sends no event to an object that is not active.
+                // NGUI sends no event to an object that is not active, nor through a collider turned off.
                 GameObject go = Find( arg );
                 if ( !go.activeInHierarchy ) {
                     Console.WriteLine( "refused: " + arg + " is not active" );
+                    return;
+                }
+                Collider collider = go.GetComponent<Collider>();
+                if ( collider != null && !collider.enabled ) {
+                    Console.WriteLine( "refused: " + arg + " has its collider off" );
                     return;
                 }
                 if ( words[0] == "tap" ) {

@@ -62,7 +62,7 @@ namespace Host {
 
             Add<DailyChallengeAdapter>( "_UI" ).template = ListDialog( "dailychanllenge_01panel", "challenge", "description", "progress", "reward_count" );
             Go( "_UI/dailychanllenge_01panel/dailychanllenge_01_rows/challenge/reward_icon", typeof( UISprite ) );
-            Go( "_UI/dailychanllenge_01panel/dailychanllenge_01_rows/challenge/claim", typeof( NGUIClick ) );
+            Go( "_UI/dailychanllenge_01panel/dailychanllenge_01_rows/challenge/claim", typeof( NGUIClick ), typeof( UISprite ), typeof( BoxCollider ) );
             AchievementAdapter achievements = Add<AchievementAdapter>( "_UI" );
             achievements.template = ListDialog( "achievenment_01panel", "achievement", "name", "stars" );
             achievements.total = Label( "_UI/achievenment_01panel/achievenment_01_total" );

@@ -243,6 +243,19 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void DailyChallenges_OnlyADoneUnclaimedRowOffersItsClaim_WhichPaysOnce() {
+            OpenMain();
+            DailyChallengeInfo done = DailyChallengeManager.Instance.GetTodayChallenges()[1];
+            Context.SetKv<int>( done.key, v => v + done.goal );
+            int reward = Count( done.reward_item );
+            Do( "tap mainmenu_01_quest01", "wait 0.5" );
+            Assert.Equal( new[] { false, true }, new[] { At( "challenge/claim" ).GetComponent<Collider>().enabled, At( "challenge1/claim" ).GetComponent<Collider>().enabled } );
+            TapAt( "challenge1/claim" );
+            Assert.Equal( reward + done.reward_count, Count( done.reward_item ) );
+            Assert.False( At( "challenge1/claim" ).GetComponent<UISprite>().enabled );
+        }
+
+        [Fact]
         public void Energy_CountdownBelowLimitFullBuyAndExtraSlotOnce() {
             Give( "item03", -3 );
             Give( "item01", 80 );

@@ -17,7 +17,10 @@ namespace Jalrinor.UI {
             NGUIRes.SetText( GetViewComponent<UILabel>( view, "reward_count" ), "X" + info.reward_count );
             NGUIClick claim = GetViewComponent<NGUIClick>( view, "claim" );
             claim.ClearListener();
-            claim.gameObject.SetActiveRecursively( info.isDone && !info.is_rewarded );
+            // The dialog shows after this reset and turns every child on, so the claim is hidden, not deactivated.
+            bool claimable = info.isDone && !info.is_rewarded;
+            claim.GetComponent<UISprite>().enabled = claimable;
+            claim.GetComponent<Collider>().enabled = claimable;
             claim.obj = info;
             claim.onClick += OnClaim;
         }
