@@ -13,7 +13,8 @@ namespace Host {
 
         // Every clip the soldiers' code plays; deaths and transitions last 1 s, the rest 0.5 s.
         static readonly string[] Clips = {
-            "idle_01", "idle_02", "idle_03", "stand_left", "stand_right", "walk", "stand_run_left", "stand_run_right",
+            "idle_01", "idle_02", "idle_03", "idle_04", "idle_05", "idle_06", "idle_07", "idle_08", "idle_09",
+            "stand_left", "stand_right", "walk", "stand_run_left", "stand_run_right",
             "crouch2run_right", "run2crouch_left", "crouch_front", "crouch_front_left", "crouch_front_right", "crouch_left", "crouch_right",
             "crouch2stand_left", "crouch2stand_right", "crouch_change_left", "crouch_change_right", "crouch_reload_left", "crouch_reload_right",
             "crouch_shoot_left", "crouch_shoot_right", "crouch_throw_left", "crouch_throw_right", "changeleg_left", "changeleg_left02",
