@@ -1,8 +1,9 @@
-// Stand-in for Unity's Random: seedable random values (System.Random underneath, so runs repeat).
+// Stand-in for Unity's Random: System.Random underneath, seeded from the clock at each start;
+// setting seed starts it again from that seed.
 namespace UnityEngine {
     public static class Random {
-        static int s_Seed = 0;
-        static System.Random s_Rng = new System.Random( 0 );
+        static int s_Seed = System.Environment.TickCount;
+        static System.Random s_Rng = new System.Random( s_Seed );
 
         public static int seed {
             get { return s_Seed; }
