@@ -27,9 +27,8 @@ namespace Host {
             "special_stand2dead_left", "special_stand2dead_right"
         };
 
-        // A mission: the player behind three covers facing +z, the enemies' spawn covers 20 units ahead
-        // (nothing behind them: the last plain collider a ray passes through takes the hit), a crate
-        // to the left, the commanders and the HUD.
+        // A mission: the player behind three covers facing +z, the enemies' spawn covers 20 units ahead,
+        // a crate to the left, the ground and a wall behind the enemies, the commanders and the HUD.
         static void ShooterPlaying() {
             // The back key is on from the start: back from play opens the pause screen.
             Add<ShooterUIManager>( "_UI" ).canBack = true;
@@ -46,6 +45,12 @@ namespace Host {
             middle.nextBlindage = right;
             left.nextBlindage = middle;
             right.lastBlindage = middle;
+            // The view from the player's covers, in every mode: 10° up or down, 40° either side.
+            Vector2 pitch = new Vector2( -10, 10 ), yaw = new Vector2( -40, 40 );
+            foreach ( Blindage cover in new Blindage[] { left, middle, right } ) {
+                cover.blindageInfo = new AbsBlindage.BlindageInfo { idleEulerXRange = pitch, idleEulerYRange = yaw, aimEulerXRange = pitch,
+                    aimEulerYRange = yaw, sniperEulerXRange = pitch, sniperEulerYRange = yaw };
+            }
             PlayerBlindageGroup group = Add<PlayerBlindageGroup>( "Terrain" );
             group.defaultBlindage = middle;
             group.playerStart = Go( "Terrain/player_start" ).transform;
@@ -66,6 +71,13 @@ namespace Host {
             crate.transform.position = new Vector3( -10, 0, 15 );
             crate.center = new Vector3( 0, 1, 0 );
             crate.size = new Vector3( 2, 2, 2 );
+            // Every aim that view can take meets the ground or the wall.
+            BoxCollider ground = Add<BoxCollider>( "Terrain/ground" );
+            ground.center = new Vector3( 0, -0.5f, 20 );
+            ground.size = new Vector3( 120, 1, 120 );
+            BoxCollider wall = Add<BoxCollider>( "Terrain/wall" );
+            wall.center = new Vector3( 0, 20, 40 );
+            wall.size = new Vector3( 120, 40, 1 );
 
             Add<Camera>( "PlayerCamera" );
             Add<CameraAction>( "PlayerCamera" );
@@ -84,6 +96,8 @@ namespace Host {
                 AbsWeapon gun = ( (GameObject)UnityEngine.Object.Instantiate( Resources.Load( "Prefabs/Weapon/WP_submachine_01" ) ) ).GetComponent<AbsWeapon>();
                 gun.SetWeaponInfo( Jalrinor.Excel.ShooterData.Instance.GetWeaponInfo( "Weapon_01" ) );
                 mate.GetComponent<TeammateSoldierController>().weapon = gun;
+                // Not drawn from a pool: its recycle item holds nothing, so its body stays lying.
+                mate.GetComponent<TeammateSoldierController>().recycleItem = new GameObjectRecycle.GoRecycleItem();
             }
             Go( "_GameCommander", typeof( PlayerCampCommader ), typeof( AICampCommander ), typeof( GameCommander ), typeof( GameManager ) );
             PlayingPanels();
@@ -132,6 +146,7 @@ namespace Host {
             BoxCollider body = carrier.AddComponent<BoxCollider>();
             body.center = new Vector3( 0, 1, 0 );
             body.size = new Vector3( 2, 2, 4 );
+            PreciseHit( carrier, new float[,] { { 1, 2, 0, 2, 0.25f } } );
             Engine.RegisterPrefab( "Prefabs/Enemy/carrier_01", carrier );
             GameObject drum = Go( "oil_01" );
             drum.layer = LayerMask.NameToLayer( "Item" );
@@ -196,22 +211,8 @@ namespace Host {
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.center = new Vector3( 0, 1, 0 );
             box.size = new Vector3( 0.8f, 2, 0.8f );
-            // The precise-hit parts on the soldier (the aim reads the AbsItem of the hit's object): a
-            // placeholder body skinned to the root and its texture map's regions.
-            SkinnedMeshRenderer skin = go.AddComponent<SkinnedMeshRenderer>();
-            skin.sharedMesh = BodyMesh();
-            skin.bones = new Transform[] { go.transform };
-            TextureMap map = go.AddComponent<TextureMap>();
-            map.mapTexture = new Texture2D( 2, 1 );
-            map.mapTexture.SetPixel( 0, 0, Color.green );
-            map.mapTexture.SetPixel( 1, 0, Color.red );
-            typeof( TextureMap ).GetField( "regions", BindingFlags.NonPublic | BindingFlags.Instance ).SetValue( map, new List<TextureMap.Reigon> {
-                new TextureMap.Reigon { nameTag = "body", ColorTag = Color.green },
-                new TextureMap.Reigon { nameTag = "head", ColorTag = Color.red }
-            } );
-            SmcHandler smc = go.AddComponent<SmcHandler>();
-            smc.skinnedMeshColliders = new List<SkinnedMeshCollider> { go.AddComponent<SkinnedMeshCollider>() };
-            smc.staticMeshColliders = new List<StaticMeshCollider>();
+            // A body box and a head box on it.
+            PreciseHit( go, new float[,] { { 0.4f, 0.4f, 0, 1.6f, 0.25f }, { 0.2f, 0.2f, 1.6f, 2, 0.75f } } );
             Animation animation = go.AddComponent<Animation>();
             foreach ( string clip in Clips ) {
                 bool once = clip.StartsWith( "special" ) || clip.Contains( "2" );
@@ -231,23 +232,41 @@ namespace Host {
             return go;
         }
 
-        // A body box and a head box on it, faces wound clockwise seen from outside; the body's uv
-        // reads the map's left texel, the head's the right one.
-        static Mesh BodyMesh() {
+        // The precise-hit parts (the aim reads the AbsItem of the hit's object): a placeholder body of
+        // boxes skinned to the root and its texture map's regions.
+        static void PreciseHit( GameObject go, float[,] boxes ) {
+            SkinnedMeshRenderer skin = go.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = BodyMesh( boxes );
+            skin.bones = new Transform[] { go.transform };
+            TextureMap map = go.AddComponent<TextureMap>();
+            map.mapTexture = new Texture2D( 2, 1 );
+            map.mapTexture.SetPixel( 0, 0, Color.green );
+            map.mapTexture.SetPixel( 1, 0, Color.red );
+            typeof( TextureMap ).GetField( "regions", BindingFlags.NonPublic | BindingFlags.Instance ).SetValue( map, new List<TextureMap.Reigon> {
+                new TextureMap.Reigon { nameTag = "body", ColorTag = Color.green },
+                new TextureMap.Reigon { nameTag = "head", ColorTag = Color.red }
+            } );
+            SmcHandler smc = go.AddComponent<SmcHandler>();
+            smc.skinnedMeshColliders = new List<SkinnedMeshCollider> { go.AddComponent<SkinnedMeshCollider>() };
+            smc.staticMeshColliders = new List<StaticMeshCollider>();
+        }
+
+        // Boxes given as half width, half length, bottom, top and u; faces wound clockwise seen from
+        // outside. A u of 0.25 reads the map's left texel (body), 0.75 the right one (head).
+        static Mesh BodyMesh( float[,] boxes ) {
             int[] faces = { 0, 3, 1, 0, 2, 3, 4, 5, 7, 4, 7, 6, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7 };
-            float[,] boxes = { { 0.4f, 0, 1.6f, 0.25f }, { 0.2f, 1.6f, 2, 0.75f } };
-            Vector3[] vertices = new Vector3[16];
-            Vector2[] uv = new Vector2[16];
-            int[] triangles = new int[72];
-            BoneWeight[] weights = new BoneWeight[16];
-            for ( int i = 0; i < 16; i++ ) {
+            int count = boxes.GetLength( 0 );
+            Vector3[] vertices = new Vector3[8 * count];
+            Vector2[] uv = new Vector2[8 * count];
+            int[] triangles = new int[36 * count];
+            BoneWeight[] weights = new BoneWeight[8 * count];
+            for ( int i = 0; i < vertices.Length; i++ ) {
                 int b = i / 8;
-                float half = boxes[b, 0];
-                vertices[i] = new Vector3( ( i & 1 ) == 0 ? -half : half, ( i & 2 ) == 0 ? boxes[b, 1] : boxes[b, 2], ( i & 4 ) == 0 ? -half : half );
-                uv[i] = new Vector2( boxes[b, 3], 0 );
+                vertices[i] = new Vector3( ( i & 1 ) == 0 ? -boxes[b, 0] : boxes[b, 0], ( i & 2 ) == 0 ? boxes[b, 2] : boxes[b, 3], ( i & 4 ) == 0 ? -boxes[b, 1] : boxes[b, 1] );
+                uv[i] = new Vector2( boxes[b, 4], 0 );
                 weights[i].weight0 = 1;
             }
-            for ( int i = 0; i < 72; i++ ) {
+            for ( int i = 0; i < triangles.Length; i++ ) {
                 triangles[i] = faces[i % 36] + i / 36 * 8;
             }
             Mesh mesh = new Mesh();
