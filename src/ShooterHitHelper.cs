@@ -219,8 +219,8 @@ public class ShooterHitHelper {
     }
 
     /// <summary>
-    /// First the nearest physics hit is taken if it is on a plain layer; otherwise every hit is
-    /// checked against precise meshes, and the first mesh hit wins.
+    /// First the nearest physics hit is taken if it is on a plain layer; otherwise the hits are
+    /// checked from the nearest against precise meshes, and the first mesh hit or plain collider wins.
     /// </summary>
     public static bool Raycast( Ray ray, out AbsShooterHit shooterHit, float distance, int layerMask ) {
         bool isHit = false;
@@ -239,9 +239,9 @@ public class ShooterHitHelper {
             }
         }
 
-        // Results from RaycastAll are in no guaranteed order, so "first" here is not always the
-        // nearest.
+        // Results from RaycastAll are in no guaranteed order, so they are sorted nearest first.
         RaycastHit[] hitInfos = Physics.RaycastAll( ray, distance, layerMask );
+        System.Array.Sort( hitInfos, ( a, b ) => a.distance.CompareTo( b.distance ) );
 
         for ( int i = 0; i < hitInfos.Length; i++ ) {
             RaycastHit _hitInfo = hitInfos[i];
@@ -251,10 +251,10 @@ public class ShooterHitHelper {
                     SkinnedMeshCollider skinMesh = smc.skinnedMeshColliders[j];
                     List<SkinnedMeshCollider.HitInfo> infos = new List<SkinnedMeshCollider.HitInfo>();
                     if ( skinMesh.RayCast( ray, ref infos ) ) {
-                        // The region tag and the stored hit are the last triangle hit; both follow
-                        // mesh order, not distance.
-                        string hitTag = skinMesh.GetComponent<TextureMap>().FindRegionByTextureCoordinate( infos[infos.Count - 1].uv );
-                        hit = new ShooterSkinnedMeshHit( infos[infos.Count - 1], hitTag );
+                        // The region tag and the stored hit are the nearest triangle hit.
+                        infos.Sort( ( a, b ) => a.distance.CompareTo( b.distance ) );
+                        string hitTag = skinMesh.GetComponent<TextureMap>().FindRegionByTextureCoordinate( infos[0].uv );
+                        hit = new ShooterSkinnedMeshHit( infos[0], hitTag );
                         isHit = true;
                         shooterHit = hit;
                         return isHit;
@@ -265,25 +265,26 @@ public class ShooterHitHelper {
                     StaticMeshCollider staticMesh = smc.staticMeshColliders[j];
                     List<StaticMeshCollider.HitInfo> infos = new List<StaticMeshCollider.HitInfo>();
                     if ( staticMesh.RayCast( ray, ref infos ) ) {
-                        hit = new ShooterStaticMeshHit( infos[infos.Count - 1] );
+                        infos.Sort( ( a, b ) => a.distance.CompareTo( b.distance ) );
+                        hit = new ShooterStaticMeshHit( infos[0] );
                         isHit = true;
                         shooterHit = hit;
                         return isHit;
                     }
                 }
 
-                // Here hit can be left over from an earlier loop pass, so the collider hit is
-                // attached to that one.
+                // A mesh hit returns and a plain hit ends the loop, so no hit of an earlier pass is
+                // left here to take this collider hit as extra.
                 if ( hit != null ) {
                     hit.extraHit = new ShooterRaycastHit( _hitInfo );
                 }
 
             }
             else {
-                // A plain collider hit is kept but the loop goes on, so a later mesh hit or plain
-                // hit replaces it.
+                // A plain collider hit is the nearest left, so it is final.
                 hit = new ShooterRaycastHit( _hitInfo );
                 isHit = true;
+                break;
             }
         }
 

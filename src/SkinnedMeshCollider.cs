@@ -155,6 +155,10 @@ public class SkinnedMeshCollider : MonoBehaviour {
                         }
 
                         float t = Vector3.Dot( e2, Q );
+                        // A triangle behind the ray origin is no hit.
+                        if ( t < 0.0f ) {
+                            continue;
+                        }
 
                         // One divide makes t the distance along dir and u, v barycentric weights,
                         // e.g. u=0.25, v=0.5 weights the corners 0.25, 0.25 and 0.5.

@@ -103,6 +103,10 @@ public class StaticMeshCollider : MonoBehaviour {
                         }
 
                         float t = Vector3.Dot( e2, Q );
+                        // A triangle behind the ray origin is no hit.
+                        if ( t < 0.0f ) {
+                            continue;
+                        }
 
                         float fInvDet = 1.0f / det;
                         t *= fInvDet;

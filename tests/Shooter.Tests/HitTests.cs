@@ -74,7 +74,7 @@ namespace Shooter.Tests {
         }
 
         [Fact]
-        public void SkinnedHitIsPosedByItsBonesAndTaggedByTheRegionOfTheStoredHit() {
+        public void SkinnedHitIsPosedByItsBonesAndTaggedByTheRegionOfTheNearestHit() {
             SkinnedMeshCollider skinned;
             StaticMeshCollider stat;
             Soldier( new Vector3( 0, 0, 5 ), out skinned, out stat );
@@ -83,10 +83,10 @@ namespace Shooter.Tests {
             AbsShooterHit hit;
             Assert.True( ShooterHitHelper.Raycast( Forward( 0.5f ), out hit ) );
             ShooterSkinnedMeshHit skinHit = Assert.IsType<ShooterSkinnedMeshHit>( hit );
-            // Both quads are hit; the stored hit is the last one, the rear quad at z = 5 + 1.
-            Assert.Equal( 6f, skinHit.point.z, 3 );
-            Assert.Equal( 16f, skinHit.distance, 3 );
-            Assert.Equal( "body", skinHit.hitTag );
+            // Both quads are hit; the stored hit is the nearest, the front quad at z = 5.
+            Assert.Equal( 5f, skinHit.point.z, 3 );
+            Assert.Equal( 15f, skinHit.distance, 3 );
+            Assert.Equal( "head", skinHit.hitTag );
             Assert.Equal( "body", skinHit.gameObject.name );
         }
 
@@ -100,7 +100,7 @@ namespace Shooter.Tests {
             AbsShooterHit hit;
             Assert.True( ShooterHitHelper.Raycast( Forward( 3f ), out hit ) );
             ShooterStaticMeshHit staticHit = Assert.IsType<ShooterStaticMeshHit>( hit );
-            Assert.Equal( 4f, staticHit.point.z, 3 );
+            Assert.Equal( 3f, staticHit.point.z, 3 );
             Assert.Equal( "shield", staticHit.gameObject.name );
         }
 
@@ -136,8 +136,40 @@ namespace Shooter.Tests {
 
             skinned.ignoreBackFaces = false;
             Assert.True( ShooterHitHelper.Raycast( fromBehind, out hit ) );
-            // Mesh order decides: the last quad in the mesh, the rear one, is stored.
+            // The nearest quad seen from behind, the rear one, is stored.
             Assert.Equal( 6f, hit.point.z, 3 );
+        }
+
+        [Fact]
+        public void NearestPlainColliderBeatsAFartherEnemy() {
+            SkinnedMeshCollider skinned;
+            StaticMeshCollider stat;
+            // The ray passes beside the first soldier's meshes, then a crate, then a second soldier's body.
+            Soldier( new Vector3( 0, 0, 5 ), out skinned, out stat );
+            Soldier( new Vector3( 1.5f, 0, 25 ), out skinned, out stat ).transform.position = new Vector3( 0, 0, 20 );
+            GameObject crate = new GameObject( "crate" );
+            crate.transform.position = new Vector3( 1.5f, 0, 15 );
+            crate.AddComponent<BoxCollider>();
+            Engine.Step( 0.02f );
+
+            AbsShooterHit hit;
+            Assert.True( ShooterHitHelper.Raycast( Forward( 1.5f ), out hit ) );
+            Assert.Equal( "crate", hit.gameObject.name );
+            Assert.Equal( 14.5f, hit.point.z, 3 );
+        }
+
+        [Fact]
+        public void MeshTrianglesBehindTheRayOriginAreNoHit() {
+            SkinnedMeshCollider skinned;
+            StaticMeshCollider stat;
+            Soldier( new Vector3( 0, 0, 5 ), out skinned, out stat );
+            Engine.Step( 0.02f );
+
+            // Each ray starts past both quads of its mesh and points away from them.
+            List<SkinnedMeshCollider.HitInfo> skinInfos = new List<SkinnedMeshCollider.HitInfo>();
+            Assert.False( skinned.RayCast( new Ray( new Vector3( 0.5f, 0, 7 ), Vector3.forward ), ref skinInfos ) );
+            List<StaticMeshCollider.HitInfo> staticInfos = new List<StaticMeshCollider.HitInfo>();
+            Assert.False( stat.RayCast( new Ray( new Vector3( 3, 0, 5 ), Vector3.forward ), ref staticInfos ) );
         }
 
         [Fact]
