@@ -442,7 +442,7 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
                     yield return coroutine.Current;               
                 }
                 count ++;
-            } while (weapon.CartEnough() && (count >= weapon.weaponInfo.cart / (1f / characterInfo.rage) || UnityEngine.Random.value > 0.9f - characterInfo.rage));
+            } while (weapon.CartEnough() && (count < weapon.weaponInfo.cart / (1f / characterInfo.rage) || UnityEngine.Random.value > 0.9f - characterInfo.rage));
         }
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 1f));
         dummyLookAt.enabled = false;

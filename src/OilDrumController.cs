@@ -31,6 +31,12 @@ public class OilDrumController : AbsItem
         this.valueDict.Register("POWER", () => { return this.characterInfo.power; });
     }
 
+    void OnEnable()
+    {
+        // A barrel drawn again from its recycle pool takes three hits again.
+        currentHp = 3;
+    }
+
     public override void Handle<T>(IMessageHandler source, SwitchMessage<MessageType, T> switchMessage, params object[] messages)
     {
         switchMessage.Case(MessageType.Hitted, (AbsItem item, AbsShooterHit hit) => { SingletonScript<EffectsManager>.Instance.Effect(hit.point, hit.normal, this.gameObject.transform, hitEffectType); })
@@ -57,7 +63,7 @@ public class OilDrumController : AbsItem
 
         // Position is captured first because the barrel is released at the end of this method.
         Singleton<TaskManager>.Instance.Submit(
-            new EffectTask(EffectsManager.EffectType.WFXM_ExplosiveSmokeGroundSmall, position, 4f),
+            new EffectTask(explodeEffectType, position, 4f),
             new SoundEffectTask("fx_explode2", position),
             new HitsInSphereTask(position, 8f, false, "Bip001 HeadBip001 Neck"),
             new ExplodeTask(this, position, 8f),

@@ -19,11 +19,15 @@ public class Rotater : MonoBehaviour {
 	
 	public bool start = false;
 	
+	// Kept here, as the angles read back from the transform flip once x passes ninety degrees.
+	private Vector3 localEulerAngles;
+	
 // Use this for initialization
 	void Start () {
 		if(target == null){
 			target = transform;	
 		}
+		localEulerAngles = target.localEulerAngles;
 	}
 	
 // Update is called once per frame
@@ -38,7 +42,6 @@ public class Rotater : MonoBehaviour {
 			currentRotateVelocity.y = CalcAcc(currentRotateVelocity.y, rotateVelocity.y, initVelocity.y, -rotateDeceleration.y);
 			currentRotateVelocity.z = CalcAcc(currentRotateVelocity.z, rotateVelocity.z, initVelocity.z, -rotateDeceleration.z);
 		}
-		Vector3 localEulerAngles = target.localEulerAngles;
 		localEulerAngles.x += currentRotateVelocity.x * Time.deltaTime;
 		localEulerAngles.y += currentRotateVelocity.y * Time.deltaTime;
 		localEulerAngles.z += currentRotateVelocity.z * Time.deltaTime;

@@ -50,6 +50,34 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void AnOilDrumDrawnAgainFromItsPoolTakesThreeHitsAgain() {
+            Open();
+            OilDrumController drum = Scenes.Find( "AI_01_03" ).GetComponent<OilDrumController>();
+            AICampCommander camp = Resources.FindObjectsOfTypeAll<AICampCommander>()[0];
+            AbsShooterHit hit;
+            InputSoldierController.GetAimHit( out hit );
+            for ( int i = 0; i < 3; i++ ) {
+                GameManager.Instance.Attack( drum.gameObject, Player.gameObject, hit );
+            }
+            Assert.False( drum.gameObject.activeSelf );
+            camp.NewCombatant( camp.aiInfos.Find( info => info.ID == "AI_01_03" ) );
+            Assert.True( drum.gameObject.activeSelf );
+            GameManager.Instance.Attack( drum.gameObject, Player.gameObject, hit );
+            Assert.True( drum.gameObject.activeSelf );
+        }
+
+        // A soldier of rage 0.5 fires at least half its magazine in a burst.
+        [Fact]
+        public void AnEnemyBurstFiresItsRageShareOfTheMagazine() {
+            OpenTough( "MissionInfo_01" );
+            AISoldierController enemy = Enemy( "AI_01_01" );
+            enemy.characterInfo.rage = 0.5f;
+            Until( () => enemy.CurrentEnum == CombatantStateType.Attack );
+            Until( () => enemy.CurrentEnum != CombatantStateType.Attack, 20 );
+            Assert.InRange( enemy.weapon.weaponInfo.currentCart, 0, 15 );
+        }
+
+        [Fact]
         public void MissionStartArmsThePlayerSendsItToItsCoverAndFillsTheHud() {
             Open();
             Assert.Equal( "MissionInfo_01", GameContext.Instance.tmp_current_mission );

@@ -28,6 +28,17 @@ namespace Shooter.Tests {
         }
 
         [Fact]
+        public void RotaterSpinsOnXPastNinetyDegrees() {
+            Rotater rotater = Add<Rotater>( "wheel" );
+            rotater.rotateVelocity = new Vector3( 100, 0, 0 );
+            rotater.currentRotateVelocity = new Vector3( 100, 0, 0 );
+            rotater.start = true;
+
+            Engine.Run( 1.5f, 0.1f );
+            Assert.InRange( Quaternion.Angle( Quaternion.Euler( 150, 0, 0 ), rotater.transform.localRotation ), 0f, 0.1f );
+        }
+
+        [Fact]
         public void TweenUvScrollsItsOwnMaterialFromTo() {
             GameObject go = new GameObject( "water" );
             MeshRenderer renderer = go.AddComponent<MeshRenderer>();
