@@ -241,10 +241,7 @@ public class AICampCommander : CampCommander
     {
         if (aiInfo != null)
         {
-            // The entry is marked as generated at once, before the throttle wait, so Done cannot
-            // report it as still pending.
             spawned++;
-            aiInfo.generated = true;
 
             // The lock does nothing across the yield, since all coroutines run on the main thread;
             // it is the loop that keeps spawns at least 0.1 s apart.
@@ -256,6 +253,9 @@ public class AICampCommander : CampCommander
                 }
                 spawnTime = Time.time;
             }
+            // The entry counts as generated only once it appears, so Done stays false while it
+            // waits behind the throttle.
+            aiInfo.generated = true;
             AddCombatant(NewCombatant(aiInfo));
             yield return null;
         }

@@ -399,14 +399,12 @@ public abstract class AbsSoldierController : AbsCombatantController
         if (this.weapon != null)
         {
             this.weapon.Fire(this);
-        }
-        AbsShooterHit hit = null;
-        // Uses weapon without the null check made just above, so a soldier reaching here needs a
-        // weapon.
-        Ray ray = new Ray(weapon.firePosition.transform.position, weapon.firePosition.transform.forward);
-        if (ShooterHitHelper.Raycast(ray, out hit))
-        {
-            SingletonScript<GameManager>.Instance.Attack(hit.gameObject, this.gameObject, hit);
+            AbsShooterHit hit = null;
+            Ray ray = new Ray(weapon.firePosition.transform.position, weapon.firePosition.transform.forward);
+            if (ShooterHitHelper.Raycast(ray, out hit))
+            {
+                SingletonScript<GameManager>.Instance.Attack(hit.gameObject, this.gameObject, hit);
+            }
         }
         yield return null;
     }
@@ -518,9 +516,9 @@ public abstract class AbsSoldierController : AbsCombatantController
                 break;
         }
 
-        // Only the back fallback, from the default or a run, reaches here; it is replaced by one
-        // of four back deaths, each with roughly a quarter chance.
-        if (!anim.Contains("left") && !anim.Contains("right") && !anim.Contains("front"))
+        // Only the back fallback, from the default, reaches here; it is replaced by one of four
+        // back deaths, each with roughly a quarter chance.
+        if (!anim.Contains("left") && !anim.Contains("right") && !anim.Contains("front") && !anim.Contains("run"))
         {
             var random = UnityEngine.Random.value;
             if (random > 0.75f)

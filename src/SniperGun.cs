@@ -65,11 +65,16 @@ public class SniperGun:AbsGun{
         if (laserLine != null && laserLine.enabled)
         {
             var ray = new Ray( firePosition.transform.position,  firePosition.transform.forward);
-            // The line is updated only on a hit; with no hit it keeps its previous endpoints.
+            // The line ends at the hit, or with no hit at the end of the ray cast's 999 units.
             if (ShooterHitHelper.Raycast(ray, out hit))
             {
                 laserLine.SetPosition(0, firePosition.transform.position);
                 laserLine.SetPosition(1, hit.point);
+            }
+            else
+            {
+                laserLine.SetPosition(0, firePosition.transform.position);
+                laserLine.SetPosition(1, ray.origin + ray.direction * 999);
             }
         }
     }

@@ -101,6 +101,13 @@ public class SoldierAnimation : CombatantAnimation {
             this.selfAnimation["special_crouch2dead_right"].layer = 999;
             this.selfAnimation["special_crouch2dead_back"].layer = 999;
             this.selfAnimation["special_stand2dead_back"].layer = 999;
+            this.selfAnimation["special_stand2dead_back02"].layer = 999;
+            this.selfAnimation["special_stand2dead_back03"].layer = 999;
+            this.selfAnimation["special_stand2dead_back04"].layer = 999;
+            this.selfAnimation["special_run2dead_01"].layer = 999;
+            this.selfAnimation["special_stand2dead_front"].layer = 999;
+            this.selfAnimation["special_stand2dead_left"].layer = 999;
+            this.selfAnimation["special_stand2dead_right"].layer = 999;
 
             // Restricting the fire clips to the neck bone and its children lets the rest of the
             // body keep its current clip while firing.
