@@ -88,7 +88,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
     /// <summary>
     /// 当前武器下表
     /// </summary>
-    public int weaponIndex = 1;
+    public int weaponIndex = 0;
 
     /// <summary>
     /// 正在运行中的技能
