@@ -1123,14 +1123,17 @@ public class InputSoldierController : AbsSoldierController, IInputController
 
         AbsShooterHit hit = null;
         // The aim hit is read only once, before the 0.8 s wait, and its point is used as the
-        // target without a null check.
+        // target; with nothing aimed, no bombs fall.
         GetAimHit(out hit);
         combatantAnimation.CrossFade(currentAnimInfo.throwAnim);
         yield return new WaitForSeconds(0.8f);
-        theSkill.srcPosition = selfTransform.position;
-        theSkill.dstPosition = hit.point;
+        if (hit != null)
+        {
+            theSkill.srcPosition = selfTransform.position;
+            theSkill.dstPosition = hit.point;
 
-        theSkill.Start();
+            theSkill.Start();
+        }
         TriggerSkill(theSkill);
         runningSkill = null;
         GameContext.Instance.og_bomber_used++;
@@ -1186,8 +1189,14 @@ public class InputSoldierController : AbsSoldierController, IInputController
         // RPG use: the camera aims at the hit point, the rpg is equipped, and for 3 s the
         // projector follows the aim. It fires only if the final hit is closer than 100 units, then
         // the old gun is equipped again.
-        GetAimHit(out hit);
-        CameraAction.Instance.SetCurrentAction(typeof (AimAction), hit.point);
+        if (GetAimHit(out hit))
+        {
+            CameraAction.Instance.SetCurrentAction(typeof (AimAction), hit.point);
+        }
+        else
+        {
+            CameraAction.Instance.SetCurrentAction(typeof (AimAction));
+        }
         ChangeWeapon(rpg);
 
         combatantAnimation.CrossFade(currentAnimInfo.rpgAnim);

@@ -569,5 +569,21 @@ namespace Shooter.Tests {
             public override void OnProccess() { log.Add( "process" ); }
             public override void OnFinish() { log.Add( "finish" ); }
         }
+
+        // Issue 25: with the ground and the wall gone, the sight raised meets nothing.
+        [Theory]
+        [InlineData( "Skill_03" )]
+        [InlineData( "Skill_04" )]
+        public void RpgOrBomberUsedAimingAtNothingEndsAndGivesTheGunBack( string skill ) {
+            GameContext.Instance.player_skill3 = skill;
+            OpenTough( "MissionInfo_01" );
+            Scenes.Find( "ground" ).SetActiveRecursively( false );
+            Scenes.Find( "wall" ).SetActiveRecursively( false );
+            Scenes.Command( "drag 0 100" );
+            Scenes.Command( "tap war_01_item_bg_03" );
+            Scenes.Command( "wait 5" );
+            Assert.Equal( CombatantStateType.Crouch, Player.CurrentEnum );
+            Assert.Equal( "Weapon_01", Player.weapon.weaponInfo.ID );
+        }
     }
 }
