@@ -1001,8 +1001,8 @@ public class InputSoldierController : AbsSoldierController, IInputController
     }
 
     /// <summary>
-    /// When a skill is cut short, the per-frame projector subscription is disposed and the skill's
-    /// projector and held grenade are hidden.
+    /// When a skill is cut short, the per-frame projector subscription is disposed, the skill's
+    /// projector and held grenade are hidden, and the gun in hand comes back from the rpg.
     /// </summary>
     public virtual IEnumerator UseSkillCTran()
     {
@@ -1021,6 +1021,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
             }).Case<RpgSkill>((theSkill) =>
             {
                 theSkill.EnableProjector(false);
+                ChangeWeapon(weapons[weaponIndex]);
             }).Case<BomberSkill>((theSkill) =>
             {
                 theSkill.EnableProjector(false);
@@ -1165,6 +1166,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
     {
         AbsShooterHit hit = null;
         var oldWeapon = CurrentWeapon();
+        runningSkill = theSkill;
 
         string anim = currentAnimInfo.showChangeAnim;
         switch (LastEnum)
@@ -1216,9 +1218,11 @@ public class InputSoldierController : AbsSoldierController, IInputController
                 theSkill.UpdateProjector(hit.point);
             }
         });
+        runningSkillDisposable = disposable;
         yield return new WaitForSeconds(3);
         //技能eff延迟3秒
         disposable.Dispose();
+        runningSkillDisposable = null;
         if (GetAimHit(out hit) && hit.distance < 100)
         {
             theSkill.target = hit.point;
@@ -1230,6 +1234,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
         yield return new WaitForSeconds(0.3f);
         ChangeWeapon(oldWeapon);
         TriggerSkill(theSkill);
+        runningSkill = null;
     }
     #endregion
     #endregion

@@ -585,5 +585,22 @@ namespace Shooter.Tests {
             Assert.Equal( CombatantStateType.Crouch, Player.CurrentEnum );
             Assert.Equal( "Weapon_01", Player.weapon.weaponInfo.ID );
         }
+
+        // Issue 25: moving to another cover cuts the RPG's aim short.
+        [Fact]
+        public void AnRpgCutShortHidesItsMarkerAndGivesTheGunBack() {
+            OpenTough( "MissionInfo_01" );
+            Scenes.Command( "tap war_01_item_bg_03" );
+            Scenes.Command( "wait 1" );
+            Scenes.Command( "press war_01_btn52" );
+            Scenes.Command( "wait 2" );
+            GameObject marker = Player.GetSkill( 2 ).projector;
+            Vector3 at = marker.transform.position;
+            Scenes.Command( "drag 40 0" );
+            Scenes.Command( "wait 0.1" );
+            Assert.Equal( at, marker.transform.position );
+            Assert.False( marker.activeSelf );
+            Assert.Equal( "Weapon_01", Player.weapon.weaponInfo.ID );
+        }
     }
 }
