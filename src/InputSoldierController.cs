@@ -203,8 +203,9 @@ public class InputSoldierController : AbsSoldierController, IInputController
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Dev.Log.E(e);
                 }
 
                 //玩家血量tag
