@@ -88,7 +88,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
     /// <summary>
     /// 当前武器下表
     /// </summary>
-    public int weaponIndex = 1;
+    public int weaponIndex = 0;
 
     /// <summary>
     /// 正在运行中的技能
@@ -203,8 +203,9 @@ public class InputSoldierController : AbsSoldierController, IInputController
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Dev.Log.E(e);
                 }
 
                 //玩家血量tag
@@ -1001,8 +1002,8 @@ public class InputSoldierController : AbsSoldierController, IInputController
     }
 
     /// <summary>
-    /// When a skill is cut short, the per-frame projector subscription is disposed and the skill's
-    /// projector and held grenade are hidden.
+    /// When a skill is cut short, the per-frame projector subscription is disposed, the skill's
+    /// projector and held grenade are hidden, and the gun in hand comes back from the rpg.
     /// </summary>
     public virtual IEnumerator UseSkillCTran()
     {
@@ -1021,6 +1022,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
             }).Case<RpgSkill>((theSkill) =>
             {
                 theSkill.EnableProjector(false);
+                ChangeWeapon(weapons[weaponIndex]);
             }).Case<BomberSkill>((theSkill) =>
             {
                 theSkill.EnableProjector(false);
@@ -1123,14 +1125,17 @@ public class InputSoldierController : AbsSoldierController, IInputController
 
         AbsShooterHit hit = null;
         // The aim hit is read only once, before the 0.8 s wait, and its point is used as the
-        // target without a null check.
+        // target; with nothing aimed, no bombs fall.
         GetAimHit(out hit);
         combatantAnimation.CrossFade(currentAnimInfo.throwAnim);
         yield return new WaitForSeconds(0.8f);
-        theSkill.srcPosition = selfTransform.position;
-        theSkill.dstPosition = hit.point;
+        if (hit != null)
+        {
+            theSkill.srcPosition = selfTransform.position;
+            theSkill.dstPosition = hit.point;
 
-        theSkill.Start();
+            theSkill.Start();
+        }
         TriggerSkill(theSkill);
         runningSkill = null;
         GameContext.Instance.og_bomber_used++;
@@ -1162,6 +1167,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
     {
         AbsShooterHit hit = null;
         var oldWeapon = CurrentWeapon();
+        runningSkill = theSkill;
 
         string anim = currentAnimInfo.showChangeAnim;
         switch (LastEnum)
@@ -1186,8 +1192,14 @@ public class InputSoldierController : AbsSoldierController, IInputController
         // RPG use: the camera aims at the hit point, the rpg is equipped, and for 3 s the
         // projector follows the aim. It fires only if the final hit is closer than 100 units, then
         // the old gun is equipped again.
-        GetAimHit(out hit);
-        CameraAction.Instance.SetCurrentAction(typeof (AimAction), hit.point);
+        if (GetAimHit(out hit))
+        {
+            CameraAction.Instance.SetCurrentAction(typeof (AimAction), hit.point);
+        }
+        else
+        {
+            CameraAction.Instance.SetCurrentAction(typeof (AimAction));
+        }
         ChangeWeapon(rpg);
 
         combatantAnimation.CrossFade(currentAnimInfo.rpgAnim);
@@ -1207,9 +1219,11 @@ public class InputSoldierController : AbsSoldierController, IInputController
                 theSkill.UpdateProjector(hit.point);
             }
         });
+        runningSkillDisposable = disposable;
         yield return new WaitForSeconds(3);
         //技能eff延迟3秒
         disposable.Dispose();
+        runningSkillDisposable = null;
         if (GetAimHit(out hit) && hit.distance < 100)
         {
             theSkill.target = hit.point;
@@ -1221,6 +1235,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
         yield return new WaitForSeconds(0.3f);
         ChangeWeapon(oldWeapon);
         TriggerSkill(theSkill);
+        runningSkill = null;
     }
     #endregion
     #endregion
