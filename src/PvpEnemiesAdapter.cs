@@ -122,7 +122,11 @@ public class PvpEnemiesAdapter : AbsListAdapter<ShooterResponse.Types.ShooterUse
     { 
         // Subtracting 0.01 keeps the float result below Length, so the cast index stays in range.
         string scene = sScenes[(int)UnityEngine.Random.Range(0, sScenes.Length - 0.01f)];
-        // Retries until a scene exists; this loops for ever if none does.
+        // Retries until a scene exists; with none downloaded the click fails and no fight starts.
+        if (!sScenes.Any(SceneExist))
+        {
+            throw new System.InvalidOperationException("No PvP scene is downloaded");
+        }
         while (!SceneExist(scene))
         {
             scene = sScenes[(int)UnityEngine.Random.Range(0, sScenes.Length - 0.01f)];

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using com.veltevia.gameserver.shooter;
 using GameServer;
 using Host;
@@ -90,6 +92,36 @@ namespace Shooter.Tests {
             Assert.Equal( "Moss", param.enemyInfo.Name );
             Assert.Equal( "2,2,1,1", param.enemyInfo.Weapon2Levels );
             Assert.Equal( "MissionInfo_Pvp", GameContext.Instance.tmp_current_mission );
+        }
+
+        [Fact]
+        public void Fight_NoPvpSceneDownloaded_StaysOnPvp_FightsOnceItsGroupIs() {
+            // A downloadable group lists every PvP scene, and none of its files is here yet.
+            const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+            string[] files = Array.ConvertAll( (string[])typeof( PvpEnemiesAdapter ).GetField( "sScenes", statics ).GetValue( null ), s => s + ".unity3d" );
+            ShooterData.Instance.GetDataItem<MissionGroup>( "3" ).download_urls = "http://cdn.example.com/" + string.Join( ",http://cdn.example.com/", files );
+            // The adapter keeps the groups it first read for the whole process.
+            FieldInfo cache = typeof( PvpEnemiesAdapter ).GetField( "missionGroups", statics );
+            cache.SetValue( null, null );
+            Enter();
+            // The tap runs aside, so a fire that never returns fails the test instead of hanging it.
+            Task tap = Task.Run( () => Scenes.Command( "tap pvp_enemyfire1Button" ) );
+            bool ended = tap.Wait( 5000 );
+            string state = State;
+            // The group downloaded: the fire opens Ready.
+            foreach ( string file in files ) {
+                File.WriteAllText( Path.Combine( Application.persistentDataPath, file ), "" );
+            }
+            tap.Wait();
+            Scenes.Command( "tap pvp_enemyfire1Button" );
+            string fought = State;
+            foreach ( string file in files ) {
+                File.Delete( Path.Combine( Application.persistentDataPath, file ) );
+            }
+            cache.SetValue( null, null );
+            Assert.True( ended );
+            Assert.Equal( "STATE_PVP", state );
+            Assert.Equal( "STATE_READY", fought );
         }
 
         [Fact]
