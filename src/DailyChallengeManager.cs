@@ -50,7 +50,8 @@ public class DailyChallengeManager : Singleton<DailyChallengeManager>
 
     public List<DailyChallengeInfo> GetTodayChallenges()
     {
-        if (this.todayChallenges == null)
+        // The list is built again once the saved date is no longer today.
+        if (this.todayChallenges == null || !AbsDailyBonusEvent.GetToday().ToString().Equals(PlayerPrefs.GetString(KEY_CHALLENGE_DATE)))
         {
             var today = AbsDailyBonusEvent.GetToday();
             // With no saved date, yesterday is used, so the first call always makes a new set.
