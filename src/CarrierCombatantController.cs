@@ -13,7 +13,7 @@ public class CarrierCombatantController : AbsCarrierController
     /// </summary>
     public override void Update()
     {
-        if (this.selfTransform == null || !(this.navMeshAgent.remainingDistance > 2.4f) || !(this.navMeshAgent.remainingDistance == float.PositiveInfinity || this.navMeshAgent.pathStatus != NavMeshPathStatus.PathComplete || this.navMeshAgent.remainingDistance != 0f))
+        if (this.selfTransform == null || !(this.navMeshAgent.remainingDistance > 2.4f) || (this.navMeshAgent.remainingDistance == float.PositiveInfinity || this.navMeshAgent.pathStatus != NavMeshPathStatus.PathComplete || this.navMeshAgent.remainingDistance == 0f))
         {
             navMeshAgent.SetDestination(SingletonScript<MissionTerrain>.Instance.RandomMissionPoint().transform.position);
         }
