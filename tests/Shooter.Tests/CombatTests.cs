@@ -598,7 +598,7 @@ namespace Shooter.Tests {
             public override void OnFinish() { log.Add( "finish" ); }
         }
 
-        // Issue 25: with the ground and the wall gone, the sight raised meets nothing.
+        // With the ground and the wall gone, the sight raised meets nothing.
         [Theory]
         [InlineData( "Skill_03" )]
         [InlineData( "Skill_04" )]
@@ -614,7 +614,7 @@ namespace Shooter.Tests {
             Assert.Equal( "Weapon_01", Player.weapon.weaponInfo.ID );
         }
 
-        // Issue 25: moving to another cover cuts the RPG's aim short.
+        // Moving to another cover cuts the RPG's aim short.
         [Fact]
         public void AnRpgCutShortHidesItsMarkerAndGivesTheGunBack() {
             OpenTough( "MissionInfo_01" );
