@@ -88,8 +88,7 @@ public class SoldierBehaviorTree : AbsCombatantBehaviorTree {
             // True while the Aimed message timer is running, meaning this combatant is being aimed
             // at; a null timer set counts as false.
             var timers = (input.itemController as AbsCombatantController).messageTickers;
-            var anger = timers == null ? false : timers.IsRunning(MessageType.Aimed);
-            return anger;
+            return timers == null ? false : timers.IsRunning(MessageType.Aimed);
         }
     }
 
