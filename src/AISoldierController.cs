@@ -88,7 +88,7 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
         // The scannable flag is set only on mission type 3 when none of the listed abilities from
         // the game context have been used yet; the last argument marks the tag as belonging to a
         // type 3 mission.
-        infoTag = new EnemyTag(this, Camera.main, transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 Head/UITag"), go, characterInfo, Info, missionType == 3 && !Singleton<GameContext>.Instance.og_assault_used && !Singleton<GameContext>.Instance.og_sniper_used && Singleton<GameContext>.Instance.og_bomber_used <= 0 && !(Singleton<GameContext>.Instance.og_grenade_used > 0), missionType == 3);
+        infoTag = new EnemyTag(this, Camera.main, transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 Head/UITag"), go, characterInfo, Info, missionType == MissionType.Snipe && !Singleton<GameContext>.Instance.og_assault_used && !Singleton<GameContext>.Instance.og_sniper_used && Singleton<GameContext>.Instance.og_bomber_used <= 0 && !(Singleton<GameContext>.Instance.og_grenade_used > 0), missionType == MissionType.Snipe);
         if ("TNT".Equals(aiInfo.tag))
             infoTag.Enabled = true;
         valueDict.Register<int>("ATK", () => { return characterInfo.atk; });
@@ -144,7 +144,7 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
 
         }).Case<bool>(MessageType.Aimed, () => {
             int missionType = Jalrinor.Cs.SingletonScript<GameManager>.Instance.playingSceneParam.missionInfo.type;
-            if (missionType == 3) {
+            if (missionType == MissionType.Snipe) {
                 if (infoTag != null) {
                     // On type 3 missions a scannable tag only appears while the sniper camera
                     // action is active, while a non-scannable tag appears on any aim. Dead
