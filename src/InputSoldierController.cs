@@ -525,7 +525,7 @@ public class InputSoldierController : AbsSoldierController, IInputController
                 //冲锋枪使用
                 GameContext.Instance.og_assault_used = true;
                 break;
-            case 2:
+            case (int)ShooterConst.WeaponType.SniperGun:
                 //狙击枪使用
                 GameContext.Instance.og_sniper_used = true;
                 break;
