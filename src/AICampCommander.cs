@@ -447,9 +447,9 @@ public class AICampCommander : CampCommander
 
                             if (controller.infoTag != null)
                             {
-                                ((EnemyTag)(object)controller.infoTag).characterInfo = controller.characterInfo;
-                                ((EnemyTag)(object)controller.infoTag).Enabled = true;
-                                ((EnemyTag)(object)controller.infoTag).Reset();
+                                ((EnemyTag)controller.infoTag).characterInfo = controller.characterInfo;
+                                ((EnemyTag)controller.infoTag).Enabled = true;
+                                ((EnemyTag)controller.infoTag).Reset();
                             }
                             controller.Restart();
                         }
@@ -484,8 +484,8 @@ public class AICampCommander : CampCommander
                                             controller.ChangeWeapon(weapon);
                                             if (controller.infoTag != null)
                                             {
-                                                ((EnemyTag)(object)controller.infoTag).characterInfo = controller.characterInfo;
-                                                ((EnemyTag)(object)controller.infoTag).Reset();
+                                                ((EnemyTag)controller.infoTag).characterInfo = controller.characterInfo;
+                                                ((EnemyTag)controller.infoTag).Reset();
                                             }
                                             controller.Restart();
                                         });
@@ -494,8 +494,8 @@ public class AICampCommander : CampCommander
                                     {
                                         if (controller.infoTag != null)
                                         {
-                                            ((EnemyTag)(object)controller.infoTag).characterInfo = controller.characterInfo;
-                                            ((EnemyTag)(object)controller.infoTag).Reset();
+                                            ((EnemyTag)controller.infoTag).characterInfo = controller.characterInfo;
+                                            ((EnemyTag)controller.infoTag).Reset();
                                         }
                                         controller.Restart();
                                     }
@@ -505,8 +505,8 @@ public class AICampCommander : CampCommander
                             {
                                 if (controller.infoTag != null)
                                 {
-                                    ((EnemyTag)(object)controller.infoTag).characterInfo = controller.characterInfo;
-                                    ((EnemyTag)(object)controller.infoTag).Reset();
+                                    ((EnemyTag)controller.infoTag).characterInfo = controller.characterInfo;
+                                    ((EnemyTag)controller.infoTag).Reset();
                                 }
                                 controller.Restart();
                             }
@@ -523,8 +523,8 @@ public class AICampCommander : CampCommander
                         controller.characterInfo.currentHp = controller.characterInfo.hp;
                         if (controller.infoTag != null)
                         {
-                            ((EnemyTag)(object)controller.infoTag).characterInfo = controller.characterInfo;
-                            ((EnemyTag)(object)controller.infoTag).Reset();
+                            ((EnemyTag)controller.infoTag).characterInfo = controller.characterInfo;
+                            ((EnemyTag)controller.infoTag).Reset();
                         }
                         controller.Restart();
                     })
