@@ -65,8 +65,7 @@ public class PlayerWeaponLoader : MonoBehaviour
 
 	void LoadWeaponAsync(string id, Action<AbsWeapon> callback )
 	{
-		Action<AbsWeapon> createCallback = (AbsWeapon absWeapon) => {
-			AbsWeapon weapon = absWeapon;
+		Action<AbsWeapon> createCallback = (AbsWeapon weapon) => {
 			weapon.transform.parent = hand;
 			weapon.transform.localPosition = Vector3.zero;
 			weapon.transform.localEulerAngles = Vector3.zero;
