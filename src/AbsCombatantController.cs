@@ -184,7 +184,7 @@ public abstract class AbsCombatantController : AbsItemController<CombatantStateT
             return;
         }
         ChangeState( CombatantStateType.Die, valueOperator != null && valueOperator.messages != null ? valueOperator.messages : new object[0] );
-        if ( this == (AbsCombatantController)SingletonScript<GameManager>.Instance.inputController ) {
+        if ( this == SingletonScript<GameManager>.Instance.inputController ) {
             string state = SingletonScript<GameManager>.Instance.IsPvp() ? "STATE_PVP_LOSE" : "STATE_LOSE";
             SingletonScript<Handler>.Instance.HandleDelay( ( message ) => GameManager.Post( GameEvent.GameEventType.GameOver, state ), 1f );
         }
