@@ -152,8 +152,8 @@ public class MainUIHandler : ShooterUIHandler
         UILabel lbl = GameObjectPool.Instance.FindComponent<UILabel>("pvp_name_txt105");
         // Renaming costs 500 coins of item01; with fewer, a NotEnough event sends the player to
         // the cash screen.
-        int nowName = ShooterData.Instance.GetItemInfo("item01").count; //当前拥有的coin
-        if (nowName >= 500)
+        int nowCoin = ShooterData.Instance.GetItemInfo("item01").count; //当前拥有的coin
+        if (nowCoin >= 500)
         {
             if (lbl != null && string.IsNullOrEmpty(lbl.text))
             {
