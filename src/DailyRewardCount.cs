@@ -32,7 +32,7 @@ public class DailyRewardCount : MonoBehaviour
         EventManager.Instance.Unregister<DailyRewardInfo>(OnDailyReward);
     }
 
-    private void OnDailyReward(DailyRewardInfo achievementInfo)
+    private void OnDailyReward(DailyRewardInfo dailyRewardInfo)
     {
         Check();
     }
