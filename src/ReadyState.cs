@@ -28,7 +28,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState {
 		MainSceneParam mainP = ShooterSceneParam.GetSceneParam<MainSceneParam>("ShooterMain");
 		
 		MissionInfo lastMissionInfo = ShooterData.Instance.GetLastMissionInfo(ps.missionInfo.ID);
-		if (ps.missionInfo.type != (int)MissionType.Tutorial) {
+		if (ps.missionInfo.type != MissionType.Tutorial) {
 			WeaponInfo triedInfo = ShooterData.Instance.GetTriedWeaponInfo(ps.missionInfo);
 			// The offer is made once per flag reset, not for the first mission, and only on odd
 			// failure counts: 1, 3, 5.
