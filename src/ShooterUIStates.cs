@@ -40,7 +40,7 @@ public class ShopState : AbsShooterPanelCoroutineUIState
 			}
 			if(shopSniperAdapter.GetItemCount() <= 0){
 				shopSniperAdapter.Items = new List<WeaponInfo>();
-				List<WeaponInfo> temp = ShooterData.Instance.GetWeaponInfos(2);
+				List<WeaponInfo> temp = ShooterData.Instance.GetWeaponInfos((int)ShooterConst.WeaponType.SniperGun);
 				for (int i = 0; i < temp.Count; i += 2){
 					shopSniperAdapter.Items.Add(temp[i]);
 				}
