@@ -109,7 +109,7 @@ namespace Jalrinor.Cs {
                 }
                 int damage = source.GetWithParams<int>( ValueDict.ATK, hit );
                 new IntOperator( ValueDict.CURRENT_HP, -damage, ValueType.Value, new object[] { source, hit } ).Operate( combatant );
-                if ( source == (AbsItem)inputController && inputController.playerTag != null ) {
+                if ( source == inputController && inputController.playerTag != null ) {
                     inputController.OnComboTrigger();
                 }
             }
