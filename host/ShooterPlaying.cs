@@ -103,7 +103,7 @@ namespace Host {
             PlayingPanels();
         }
 
-        // The playing, pause, win and lose panels (issue 7).
+        // The playing, pause, win and lose panels.
         static partial void PlayingPanels();
 
         static void Hud() {
