@@ -13,7 +13,7 @@ using DailyState = Jalrinor.Achievements.AbsDailyBonusEvent.DailyState;
 using ItemInfoEvent = Jalrinor.Excel.ShooterData.ItemInfoEvent;
 
 namespace Shooter.Tests {
-    // Issue 3: data, player state and economy.
+    // Data, player state and economy.
     public class DataTests : EngineTest {
         static ShooterData Data { get { return ShooterData.Instance; } }
         static GameContext Ctx { get { return GameContext.Instance; } }

@@ -9,7 +9,7 @@ using Xunit;
 using ItemInfoEvent = Jalrinor.Excel.ShooterData.ItemInfoEvent;
 
 namespace Shooter.Tests {
-    // Issue 4: the UI framework, the start of the menus and the host's ShooterMain and ShooterLoading scenes.
+    // The UI framework, the start of the menus and the host's ShooterMain and ShooterLoading scenes.
     public class MainSceneTests : EngineTest {
         public MainSceneTests() {
             Platform.fullScreenSmallReady = false;
@@ -259,7 +259,7 @@ namespace Shooter.Tests {
             Assert.Equal( "STATE_GOLD", UI.currentStateName );
         }
 
-        // Issue 11: a cloned row gets no click listener from the template row.
+        // A cloned row gets no click listener from the template row.
         [Fact]
         public void DailyReward_ALockedDayRowClaimsNothing() {
             OpenMain();
@@ -268,7 +268,7 @@ namespace Shooter.Tests {
             Assert.Equal( coins, ShooterData.Instance.GetItemInfo( "item02" ).count );
         }
 
-        // Issue 11: the scene's teammate has no pool to go back to; the error is logged and the mission runs on.
+        // The scene's teammate has no pool to go back to; the error is logged and the mission runs on.
         [Fact]
         public void ExceptionInACoroutine_IsLoggedAndTheFramesGoOn() {
             GameContext.Instance.player_hp = 100000;
@@ -280,7 +280,7 @@ namespace Shooter.Tests {
             Assert.InRange( GameManager.Instance.gameTimer.CurrentTime, clock - 6.5f, clock - 5.5f );
         }
 
-        // Issue 11: NGUI sends nothing to a hidden button.
+        // NGUI sends nothing to a hidden button.
         [Fact]
         public void Tap_OnAHiddenButtonIsRefused() {
             OpenMain();
@@ -288,7 +288,7 @@ namespace Shooter.Tests {
             Assert.Equal( "STATE_MAIN", UI.currentStateName );
         }
 
-        // Issue 11: the mission loads after every handler of the tap ran.
+        // The mission loads after every handler of the tap ran.
         [Fact]
         public void ReadyStart_AsksItsAdSlotThenLoadsTheMission() {
             OpenMain();

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Shooter.Tests {
-    // Issue 5: the menu screens of ShooterMain.
+    // The menu screens of ShooterMain.
     public class MenuTests : EngineTest {
         public MenuTests() {
             SysInfoManager.IsSysLevelHigh = true;
