@@ -45,7 +45,7 @@ public abstract class AbsWeapon : AbsItem, IWeapon
 			weapon.SetWeaponInfo(weaponInfo);
 		}else
 		{
-			if(weaponInfo.type == 2)
+			if(weaponInfo.type == (int)ShooterConst.WeaponType.SniperGun)
 			{
 				weapon = ResManager.InstantiateComponent<AbsWeapon>("Prefabs/Weapon/WP_sniper_00");
 			}
@@ -83,7 +83,7 @@ public abstract class AbsWeapon : AbsItem, IWeapon
 		else
 		{
 			AbsWeapon weapon = null;
-			if(weaponInfo.type == 2)
+			if(weaponInfo.type == (int)ShooterConst.WeaponType.SniperGun)
 			{
 				weapon = ResManager.InstantiateComponent<AbsWeapon>("Prefabs/Weapon/WP_sniper_00");
 			}
